@@ -896,6 +896,8 @@ namespace Glass
 
         void InitialiseTouchpad()
         {
+            tp = new Touchpad();
+            tp.Show();
             InitTactix();
         }
         
@@ -2962,7 +2964,7 @@ namespace Glass
                         
 						if (btn[i].DoubleHeight)
 						{
-                       		btn[i + 21].Text = btn[i].Text;
+                       		btn[i + 20].Text = btn[i].Text;
                        		btn[i + 20].TextToInsert = btn[i].TextToInsert;
                        		btn[i + 20].Actions = btn[i].Actions;
 						}
