@@ -1,9 +1,9 @@
 /*
- * Stand-in for the gma global keyboard and mouse hook. It reads the XInput2 raw events of the X
+ * Stand-in for the gma global keyboard and mouse hook. It reads the XInput 2.2 raw events of the X
  * display named by DISPLAY, so keys, mouse buttons and the wheel used anywhere on the display are
- * reported, not only in this program's windows. Events are raised on the thread that created the
- * hook. Mouse button events carry Clicks 0 for a press and 1 for a release; the wheel comes as a
- * Delta of +120 or -120. Stop drops the events that arrive until Start, including those the program
+ * reported, not only in this program's windows, and releases arrive during pointer grabs too.
+ * Events are raised on the thread that created the hook. Mouse button events carry Clicks 0 for a
+ * press and 1 for a release; the wheel comes as a Delta of +120 or -120. Stop drops the events that arrive until Start, including those the program
  * itself injected meanwhile.
  */
 using System;
@@ -49,7 +49,7 @@ namespace gma.System.Windows
             int ev, err;
             if (!XQueryExtension(display, "XInputExtension", out opcode, out ev, out err))
                 throw new InvalidOperationException("no XInput extension");
-            int major = 2, minor = 0;
+            int major = 2, minor = 2;
             XIQueryVersion(display, ref major, ref minor);
             root = XDefaultRootWindow(display);
             byte[] bits = new byte[3];
