@@ -3,8 +3,8 @@
  * display named by DISPLAY, so keys, mouse buttons and the wheel used anywhere on the display are
  * reported, not only in this program's windows, and releases arrive during pointer grabs too.
  * Events are raised on the thread that created the hook. Mouse button events carry Clicks 0 for a
- * press and 1 for a release; the wheel comes as a Delta of +120 or -120. Stop drops the events that arrive until Start, including those the program
- * itself injected meanwhile.
+ * press and 1 for a release; the wheel comes as a Delta of +120 or -120. Stop drops the events that
+ * arrive until Start, including those the program itself injected meanwhile.
  */
 using System;
 using System.Runtime.InteropServices;
