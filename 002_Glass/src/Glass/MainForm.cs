@@ -2479,7 +2479,7 @@ namespace Glass
 					}
 				}
 				
-				AddToCommList = !(btn[CurrentButton].TextToInsert.Contains(@"{"));
+				AddToCommList = AddToCommList && !(btn[CurrentButton].TextToInsert.Contains(@"{"));
 				
 				if (btn[CurrentButton].TextToInsert.Contains( @"{BS}"))
 				{
@@ -5788,11 +5788,11 @@ namespace Glass
                 {
                     if (SettingsClass.ScanningOption == 0)
                     {
-                        if (e.Button == MouseButtons.Left)
+                        if (e.Button == MouseButtons.Left && e.Clicks == 0)
                         {
 							Switch2();
                         }
-                        if (e.Button == MouseButtons.Right)
+                        if (e.Button == MouseButtons.Right && e.Clicks == 0)
                         {
 								Switch1();
                         }
@@ -5801,7 +5801,7 @@ namespace Glass
    
                 if (SettingsClass.InputMethod == 5) // mouse wheel
                 {
-                    if (e.Button == MouseButtons.Middle)
+                    if (e.Button == MouseButtons.Middle && e.Clicks == 0)
                     {
                     	if ( SettingsClass.MouseGridType == 3)
                     	{
