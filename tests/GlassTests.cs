@@ -183,5 +183,164 @@ namespace Tests
             Click("CL");
             Assert.Empty(MainForm.CommButtons);
         }
+
+        private class Voice : SpeechLib.SpVoice
+        {
+            public string Spoken = "";
+
+            public int Speak(string Text, SpeechLib.SpeechVoiceSpeakFlags Flags)
+            {
+                Spoken += Text + ";";
+                return 0;
+            }
+        }
+
+        private Voice Listen()
+        {
+            var voice = new Voice();
+            Field(typeof(MainForm), "voice").SetValue(null, voice);
+            return voice;
+        }
+
+        private static Point Centre(Control c)
+        {
+            return c.PointToScreen(new Point(c.Width / 2, c.Height / 2));
+        }
+
+        [Fact]
+        public void ActionsMoveTheWindowAndActOnThePointerOutsideIt()
+        {
+            Start(Keyboard("pointer", 0, "20", "edge", "", "<MoveToLeftEdge><MoveToTopEdge>", "21", "PR", "", "<MousePointerRight><MousePointerDown>",
+                "22", "LC", "", "<MouseLeftClick>", "23", "RC", "", "<MouseRightClick>", "24", "DC", "", "<MouseDoubleClick>",
+                "25", "LD", "", "<MouseLeftDown>", "26", "LU", "", "<MouseLeftUp>", "27", "CM", "", "<Capture Mouse>", "28", "RM", "", "<Release Mouse>"));
+            var x = new XEvents();
+            Cursor.Position = new Point(100, 100);
+            Click(21);
+            Assert.Equal(new Point(107, 107), Cursor.Position);
+            Click(22);
+            Assert.Equal("down Left;up Left;", x.Take());
+            Click(23);
+            Assert.Equal("down Right;up Right;", x.Take());
+            Click(24);
+            Assert.Equal("down Left;up Left;down Left;up Left;", x.Take());
+            Click(25);
+            Click(26);
+            Assert.Equal("down Left;up Left;", x.Take());
+
+            Cursor.Position = Centre(Key(29));
+            Click(22);
+            Assert.Equal("", x.Take());
+            x.Stop();
+
+            Click(27);
+            Cursor.Position = new Point(2, 2);
+            Tick("ApplicationTimer");
+            Assert.True(form.Bounds.Contains(Cursor.Position) || Cursor.Position == new Point(form.Left, form.Top));
+            Click(28);
+            Cursor.Position = new Point(2, 2);
+            Tick("ApplicationTimer");
+            Assert.Equal(new Point(2, 2), Cursor.Position);
+
+            Click(20);
+            Assert.Equal(0, form.Left);
+            Assert.Equal(0, form.Top);
+        }
+
+        [Fact]
+        public void ActionsChangeSpeedVolumeSpeakRunAndSwitchKeyboards()
+        {
+            string ran = Path.Combine(Path.GetTempPath(), "glass-run-" + Guid.NewGuid());
+            Start(Keyboard("actions", 1, "20", "F", "", "<Faster>", "21", "S", "", "<Slower>", "22", "L", "", "<Louder>", "23", "Q", "", "<Quieter>",
+                "24", "Sp", "", "<Speak:hello there>", "25", "Run", "", "<Run:touch " + ran + ">", "26", "Go", "", "<ChooseGrid:other,5,6>",
+                "27", "M1", "", "<Map1>", "28", "P", "", "<PauseScanning>", "29", "T", "", "<ToggleKeyboardandScreen>", "48", "Ba", "", "<Back>"));
+            Keyboard("other", 0, "48", "Ba", "", "<Back>");
+            Voice voice = Listen();
+            Timer scan = Get<Timer>(form, "ScanTimer");
+            Click(20);
+            Assert.Equal(750, scan.Interval);
+            Click(21);
+            Click(21);
+            Assert.Equal(1250, scan.Interval);
+
+            int volume = MixerSpace.AudioMixerHelper.GetVolume();
+            Click(22);
+            Assert.Equal(volume + 5000, MixerSpace.AudioMixerHelper.GetVolume());
+            Click(23);
+            Click(23);
+            Assert.Equal(volume - 5000, MixerSpace.AudioMixerHelper.GetVolume());
+
+            Click(24);
+            Assert.Equal("hello there;", voice.Spoken);
+            Click(25);
+            Assert.True(PumpUntil(() => File.Exists(ran)));
+            File.Delete(ran);
+
+            Click("a");
+            Click(27);
+            Assert.Equal("A", EditBox.Text);
+
+            Click(28);
+            Assert.Equal(-1, GetStatic<int>(typeof(MainForm), "ScanRow"));
+            Assert.False(GetStatic<bool>(typeof(MainForm), "amScanning"));
+            Click(29);
+            Assert.True(MainForm.MouseToScreen);
+            Click(29);
+            Assert.False(MainForm.MouseToScreen);
+
+            Click(26);
+            Assert.Equal("Keyboards\\other.xml", MainForm.fileName);
+            Assert.Equal("q", Key(20).Text);
+            Assert.Equal(new Point(6, 5), form.Location);
+            Click(48);
+            Assert.Equal("Keyboards\\actions.xml", MainForm.fileName);
+            Assert.Equal("F", Key(20).Text);
+        }
+
+        [Fact]
+        public void PredictionFillsKeysTypesTheRestLearnsAndSavesOnClosing()
+        {
+            string file = Path.GetTempFileName();
+            File.Copy(Path.Combine(Dir, "prediction.txt"), file, true);
+            Settings.Default.PredictionFileName = file;
+            Start(Keyboard("edit", 1));
+            Click("t");
+            Click("h");
+            Assert.Equal(new[] { "the", "that", "this", "there", "they" }, Enumerable.Range(0, 5).Select(i => Key(i).Text).ToArray());
+            Click(0);
+            Assert.Equal("the ", EditBox.Text);
+            Assert.Equal("day", Key(0).Text);
+            Assert.Equal("time", Key(1).Text);
+
+            Click("t");
+            Assert.Equal("to", Key(1).Text);
+            Click("More");
+            Assert.Equal(new[] { "they", "then", "them", "think", "thank" }, Enumerable.Range(0, 5).Select(i => Key(i).Text).ToArray());
+            Click("Back");
+            Click("z");
+            Click("o");
+            Click("o");
+            Click("Space");
+            Assert.Equal("the zoo ", EditBox.Text);
+            form.Close();
+            string saved = File.ReadAllText(file);
+            File.Delete(file);
+            Assert.Contains("zoo 2\n", saved);
+            Assert.Contains("the zoo 1\n", saved);
+        }
+
+        [Fact]
+        public void HoverSpeaksTheKeyAndClicksItWhenSet()
+        {
+            Settings.Default.MouseOption = 1;
+            Settings.Default.HoverTime = 1;
+            Start(Keyboard("edit", 1));
+            Voice voice = Listen();
+            Cursor.Position = new Point(5, 5);
+            Pump(100);
+            Cursor.Position = Centre(Key(25));
+            Assert.True(PumpUntil(() => voice.Spoken.Contains("y;")));
+            Assert.Equal(25, MainForm.HoverMouse);
+            Assert.True(PumpUntil(() => EditBox.Text.StartsWith("y")));
+        }
     }
 }
