@@ -340,7 +340,275 @@ namespace Tests
             Cursor.Position = Centre(Key(25));
             Assert.True(PumpUntil(() => voice.Spoken.Contains("y;")));
             Assert.Equal(25, MainForm.HoverMouse);
-            Assert.True(PumpUntil(() => EditBox.Text.StartsWith("y")));
+            Assert.True(PumpUntil(() => MainForm.LastCharacter == "y"));
+        }
+
+        private static void Press(byte vk)
+        {
+            keybd_event(vk, 0, 0, 0);
+            keybd_event(vk, 0, 2, 0);
+            Pump(150);
+        }
+
+        private static Color[] Borders(params int[] keys)
+        {
+            return keys.Select(k => Key(k).OuterBorderColor).ToArray();
+        }
+
+        private static Color[] Red(int count)
+        {
+            return Enumerable.Repeat(Color.Red, count).ToArray();
+        }
+
+        [Fact]
+        public void TwoKeySwitchesScanRowsThenColumnsAndPickTheKey()
+        {
+            Settings.Default.InputMethod = 2;
+            Settings.Default.ScanningOption = 2;
+            Settings.Default.ScanningOptionSwitches = 1;
+            Start();
+            Press(0x31);
+            Assert.Equal(Red(10), Borders(0, 1, 2, 3, 4, 5, 6, 7, 8, 9));
+            Press(0x31);
+            Assert.Equal(Red(2), Borders(20, 29));
+            Assert.Equal(Color.Transparent, Key(0).OuterBorderColor);
+            Press(0x32);
+            Assert.Equal(Color.Red, Key(20).OuterBorderColor);
+            Assert.Equal(Color.Transparent, Key(21).OuterBorderColor);
+            Press(0x31);
+            Assert.Equal(Color.Red, Key(21).OuterBorderColor);
+            Press(0x32);
+            Assert.Equal("w", MainForm.LastCharacter);
+        }
+
+        [Fact]
+        public void ATimedSwitchScansColumnsThenRowsAndTheMouseButtonPicks()
+        {
+            Settings.Default.InputMethod = 2;
+            Settings.Default.ScanningOption = 0;
+            Settings.Default.ScanningOptionSpeed = 1;
+            Settings.Default.RowsThenColumns = 1;
+            Settings.Default.HighlightStyle = 1;
+            Start();
+            Assert.True(PumpUntil(() => !Key(0).Invert && !Key(20).Invert));
+            Assert.True(Key(1).Invert);
+            var x = new XEvents();
+            Cursor.Position = new Point(5, 5);
+            Assert.True(PumpUntil(() => !Key(1).Invert));
+            mouse_event(2, 0, 0, 0, 0);
+            Pump(100);
+            mouse_event(4, 0, 0, 0, 0);
+            Pump(100);
+            Assert.Equal(1, MainForm.FirstPress);
+            Assert.True(PumpUntil(() => !Key(21).Invert || !Key(41).Invert));
+            x.Stop();
+        }
+
+        [Fact]
+        public void TheHighlightBarShowsTheScannedRow()
+        {
+            Settings.Default.InputMethod = 2;
+            Settings.Default.ScanningOption = 2;
+            Settings.Default.ScanningOptionSwitches = 1;
+            Settings.Default.HighlightStyle = 2;
+            Start();
+            form.Switch1();
+            form.Switch1();
+            Label bar = Get<Label>(form, "HighlightBar");
+            Assert.True(bar.Visible);
+            Assert.Equal(Key(0).Bottom + 1, bar.Top);
+        }
+
+        private static void Joystick(string file, int x, int y, int pov, params int[] buttons)
+        {
+            File.WriteAllText(file, x + " " + y + " " + pov + " " + string.Join(" ", buttons));
+        }
+
+        [Fact]
+        public void JoystickButtonsScan()
+        {
+            string file = Path.GetTempFileName();
+            Joystick(file, 32767, 32767, -1, 0, 0);
+            Environment.SetEnvironmentVariable("STUB_JOYSTICK", file);
+            Settings.Default.InputMethod = 2;
+            Settings.Default.ScanningOption = 1;
+            Settings.Default.ScanningOptionSwitches = 1;
+            try
+            {
+                Start();
+                Joystick(file, 32767, 32767, -1, 0, 1);
+                Assert.True(PumpUntil(() => Key(0).OuterBorderColor == Color.Red));
+                Joystick(file, 32767, 32767, -1, 0, 0);
+                Pump(200);
+                Joystick(file, 32767, 32767, -1, 1, 0);
+                Assert.True(PumpUntil(() => MainForm.FirstPress == 1));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("STUB_JOYSTICK", null);
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void ArrowKeysMoveTheHighlightAndTheKeypadPicksInThirds()
+        {
+            Settings.Default.InputMethod = 3;
+            Start();
+            MainForm.CurrentButton = 0;
+            Press(0x28);
+            Press(0x27);
+            Press(0x27);
+            Assert.Equal(22, MainForm.CurrentButton);
+            Assert.Equal(Color.Red, Key(22).OuterBorderColor);
+            Press(0x25);
+            Assert.Equal(21, MainForm.CurrentButton);
+            Assert.Equal(Color.Transparent, Key(22).OuterBorderColor);
+            form.MyKeyDown(null, new KeyEventArgs(Keys.Return));
+            Assert.Equal("w", MainForm.LastCharacter);
+
+            SettingsClass.KeyboardOption = 2;
+            Press(0x67);
+            Assert.Equal(0, MainForm.FirstPress);
+            Assert.Equal(Red(4), Borders(0, 2, 40, 42));
+            Press(0x61);
+            Assert.Equal("a", MainForm.LastCharacter);
+        }
+
+        [Fact]
+        public void TheJoystickPointsAtKeysMovesACursorAndThePointer()
+        {
+            string file = Path.GetTempFileName();
+            Joystick(file, 36044, 19660, -1, 0);
+            Environment.SetEnvironmentVariable("STUB_JOYSTICK", file);
+            Settings.Default.InputMethod = 4;
+            try
+            {
+                Start();
+                Assert.True(PumpUntil(() => MainForm.CurrentButton == 25));
+                Assert.Equal(Color.Red, Key(25).OuterBorderColor);
+                Joystick(file, 36044, 19660, -1, 1);
+                Assert.True(PumpUntil(() => MainForm.LastCharacter == "y"));
+
+                SettingsClass.JoystickOption = 1;
+                Joystick(file, 32767, 32767, -1, 0);
+                Pump(200);
+                Joystick(file, 60000, 32767, -1, 0);
+                Assert.True(PumpUntil(() => MainForm.CurrentButton == 26));
+                Joystick(file, 32767, 32767, 18000, 0);
+                Assert.True(PumpUntil(() => MainForm.CurrentButton == 46));
+
+                MainForm.MouseToScreen = true;
+                Cursor.Position = new Point(300, 300);
+                Joystick(file, 32767 + 12000, 32767, -1, 0);
+                Assert.True(PumpUntil(() => Cursor.Position.X >= 330));
+                Assert.Equal(300, Cursor.Position.Y);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("STUB_JOYSTICK", null);
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void TheMouseWheelScansAndTheMiddleButtonPicks()
+        {
+            Settings.Default.InputMethod = 5;
+            Start();
+            Cursor.Position = new Point(5, 5);
+            System.Diagnostics.Process.Start("xdotool", "click 5").WaitForExit();
+            Assert.True(PumpUntil(() => Key(0).OuterBorderColor == Color.Red));
+            System.Diagnostics.Process.Start("xdotool", "click 5").WaitForExit();
+            Assert.True(PumpUntil(() => Key(20).OuterBorderColor == Color.Red));
+            System.Diagnostics.Process.Start("xdotool", "click 4").WaitForExit();
+            Assert.True(PumpUntil(() => Key(0).OuterBorderColor == Color.Red));
+            System.Diagnostics.Process.Start("xdotool", "click 2").WaitForExit();
+            Assert.True(PumpUntil(() => MainForm.FirstPress == 1));
+        }
+
+        [Fact]
+        public void TouchingAndSwipingTheTouchpadWindowSetNineDownAndNineUp()
+        {
+            Settings.Default.InputMethod = 1;
+            Settings.Default.TouchPadOption = 1;
+            Start();
+            OSKA.Touchpad pad = GetStatic<OSKA.Touchpad>(typeof(MainForm), "tp");
+            Assert.True(pad.Visible);
+            Action<string, int, int> touch = (handler, x, y) => Call(pad, "Touchpad_" + handler, null, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
+            touch("MouseUp", 0, 0);
+            touch("MouseMove", 700, 200);
+            Assert.Equal(3, pad.NineDown);
+            touch("MouseMove", 690, 650);
+            touch("MouseUp", 690, 650);
+            Assert.Equal(8, pad.NineUp);
+
+            SettingsClass.TouchPadOptionTap = 1;
+            touch("MouseMove", 100, 900);
+            Assert.Equal(7, pad.NineUp);
+            touch("MouseUp", 100, 900);
+            touch("MouseMove", 600, 880);
+            Assert.Equal(8, pad.NineDown);
+        }
+
+        [Fact]
+        public void ATouchOnThePadWindowIsASwitchWhenScanning()
+        {
+            Settings.Default.InputMethod = 2;
+            Settings.Default.ScanningOption = 4;
+            Settings.Default.ScanningOptionSwitches = 1;
+            Start();
+            OSKA.Touchpad pad = GetStatic<OSKA.Touchpad>(typeof(MainForm), "tp");
+            Point origin = pad.PointToScreen(Point.Empty);
+            Cursor.Position = new Point(origin.X + 20, origin.Y + 20);
+            Assert.True(PumpUntil(() => Key(0).OuterBorderColor == Color.Red));
+        }
+
+        private static void Touch(string file, int x, int y, int z)
+        {
+            File.WriteAllText(file, x + " " + y + " " + z);
+            Pump(150);
+        }
+
+        [Fact]
+        public void TheCirqueTouchpadHighlightsAndClicksKeysOrMovesThePointer()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllText(file, "0 0 0");
+            Environment.SetEnvironmentVariable("STUB_TOUCHPAD", file);
+            Settings.Default.InputMethod = 1;
+            try
+            {
+                Start();
+                Touch(file, 979, 504, 40);
+                Assert.Equal(25, MainForm.CurrentButton);
+                Assert.Equal(Color.Red, Key(25).OuterBorderColor);
+                Touch(file, 979, 504, 0);
+                Assert.Equal("y", MainForm.LastCharacter);
+
+                SettingsClass.TouchPadOption = 2;
+                Cursor.Position = new Point(300, 300);
+                Touch(file, 500, 500, 40);
+                Touch(file, 800, 500, 40);
+                Assert.True(PumpUntil(() => Cursor.Position.X > 310));
+                Touch(file, 800, 500, 0);
+                var x = new XEvents();
+                Touch(file, 800, 800, 40);
+                Touch(file, 800, 800, 0);
+                Assert.Equal("down Left;up Left;", x.Take());
+                x.Stop();
+
+                SettingsClass.InputMethod = 2;
+                SettingsClass.ScanningOption = 5;
+                SettingsClass.ScanningOptionSwitches = 1;
+                Touch(file, 100, 500, 40);
+                Assert.Equal(1, MainForm.FirstPress);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("STUB_TOUCHPAD", null);
+                File.Delete(file);
+            }
         }
     }
 }

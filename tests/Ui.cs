@@ -116,5 +116,8 @@ namespace Tests
 
         [DllImport("user32.dll")]
         protected static extern void keybd_event(byte vk, byte scan, uint flags, int extra);
+
+        [DllImport("user32.dll")]
+        protected static extern void mouse_event(uint flags, int dx, int dy, uint data, int extra);
     }
 }

@@ -26,6 +26,8 @@ namespace Glass
         public GlassButton()
         {
             SetStyle(ControlStyles.AllPaintingInWmPaint | ControlStyles.OptimizedDoubleBuffer | ControlStyles.UserPaint, true);
+            // A key never takes the focus, so the keys it sends go where the user is typing.
+            SetStyle(ControlStyles.Selectable, false);
             TextToInsert = "";
             Actions = "";
             HoverSpeech = "";
