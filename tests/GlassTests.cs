@@ -610,5 +610,150 @@ namespace Tests
                 File.Delete(file);
             }
         }
+
+        [Fact]
+        public void KeyDownAndKeyUpKeysTypeKeyCodesWithTheShiftLatch()
+        {
+            Start(Keyboard("codes", 0, "20", "A", "<KeyDown:65><KeyUp:65>", ""));
+            var x = new XEvents();
+            Click(20);
+            Assert.Equal("key A;", x.Take());
+            Click("Shift");
+            Click(20);
+            Assert.Equal("key LShiftKey;key A;", x.Take());
+            Assert.Equal(0, GetStatic<int>(typeof(MainForm), "Shift_State"));
+            x.Stop();
+        }
+
+        private static readonly System.Collections.Generic.List<TcpClient> Peers = new System.Collections.Generic.List<TcpClient>();
+
+        private static string Read(NetworkStream stream)
+        {
+            Assert.True(PumpUntil(() => stream.DataAvailable));
+            Pump(100);
+            var buffer = new byte[4096];
+            return Encoding.UTF8.GetString(buffer, 0, stream.Read(buffer, 0, buffer.Length));
+        }
+
+        private static void Send(NetworkStream stream, string command)
+        {
+            byte[] data = Encoding.ASCII.GetBytes("[" + command + "]");
+            stream.Write(data, 0, data.Length);
+            Pump(200);
+        }
+
+        [Fact]
+        public void ATcpClientOnThisMachineRunsCommandsAndGetsReplies()
+        {
+            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener.Start();
+            string tcp = Path.Combine(Dir, "tcp.txt");
+            File.WriteAllText(tcp, "<TCP><IP>127.0.0.1</IP><Port>" + ((IPEndPoint)listener.LocalEndpoint).Port + "</Port></TCP>");
+            try
+            {
+                Start(Keyboard("remote", 1, "20", "TC", "", "<TCPCommand:hello>", "21", "SM", "", "<SendTCPMessage:say>"));
+                TcpClient peer = listener.AcceptTcpClient();
+                Peers.Add(peer);
+                NetworkStream stream = peer.GetStream();
+
+                Send(stream, "title:Remote");
+                Assert.True(PumpUntil(() => form.Text == "remote"));
+                Send(stream, "getkeyboardname");
+                Assert.Equal("KEYBOARDNAME:Keyboards\\remote.xml", Read(stream));
+                Send(stream, "press:1,2");
+                Assert.Equal("COMMAND:2,1,s,", Read(stream));
+                Click(20);
+                Assert.Equal("COMMAND:1,0,,<TCPCommand:hello>hello", Read(stream));
+                Click(21);
+                Assert.EndsWith("say:s", Read(stream));
+
+                Label vep = Get<Label>(form, "VEP0");
+                Send(stream, "vepstart");
+                Assert.True(PumpUntil(() => vep.Visible));
+                Assert.True(PumpUntil(() => !vep.Visible));
+                Send(stream, "vepstop");
+                bool shown = vep.Visible;
+                Pump(300);
+                Assert.Equal(shown, vep.Visible);
+
+                Send(stream, "loadkeyboard:default.xml");
+                Assert.StartsWith("KEYBOARDLOADED:Keyboards\\default.xml,", Read(stream));
+                Assert.Equal("q", Key(20).Text);
+            }
+            finally
+            {
+                File.Delete(tcp);
+                listener.Stop();
+            }
+        }
+
+        [Fact]
+        public void CrosshairsFollowThePointer()
+        {
+            Settings.Default.ShowCrossHairs = 1;
+            Start();
+            Form across = GetStatic<Form>(typeof(MainForm), "CrossH");
+            Form down = GetStatic<Form>(typeof(MainForm), "CrossV");
+            Assert.True(across.Visible && down.Visible);
+            Cursor.Position = new Point(300, 200);
+            Assert.True(PumpUntil(() => down.Left == 298 && across.Top == 198));
+            Cursor.Position = new Point(350, 260);
+            Assert.True(PumpUntil(() => down.Left == 348 && across.Top == 258));
+        }
+
+        [Fact]
+        public void EditKeyChangesAnEditableKeyAndSavesTheKeyboard()
+        {
+            Start(Keyboard("editable", 0));
+            ToolStripMenuItem edit = Get<ToolStripMenuItem>(form, "editkeyToolStripMenuItem");
+            MainForm.HoverMouse = 0;
+            Call(form, "contextMenuStrip2_Opening", null, new System.ComponentModel.CancelEventArgs());
+            Assert.False(edit.Available);
+            MainForm.HoverMouse = 20;
+            Call(form, "contextMenuStrip2_Opening", null, new System.ComponentModel.CancelEventArgs());
+            Assert.True(edit.Available);
+
+            var driver = new Timer { Interval = 300 };
+            driver.Tick += (s, e) =>
+            {
+                Form dialog = Application.OpenForms.Cast<Form>().OfType<frmEdit>().FirstOrDefault();
+                if (dialog == null)
+                    return;
+                driver.Stop();
+                TextBox[] boxes = dialog.Controls.OfType<TextBox>().ToArray();
+                Assert.Equal("q", boxes[0].Text);
+                boxes[0].Text = "Qu";
+                boxes[1].Text = "qu";
+                boxes[2].Text = "<Speak:queue>";
+                boxes[3].Text = "queue";
+                ((Button)dialog.AcceptButton).PerformClick();
+            };
+            driver.Start();
+            edit.PerformClick();
+            driver.Dispose();
+
+            Assert.Equal("Qu", Key(20).Text);
+            Assert.Equal("<Speak:queue>", Key(20).Actions);
+            var saved = new XmlDocument();
+            saved.Load(Path.Combine(Dir, "Keyboards", "editable.xml"));
+            XmlNode key = saved.DocumentElement.SelectSingleNode("Button[Index=\"20\"]");
+            Assert.Equal("qu", key.SelectSingleNode("TextToInsert").InnerText);
+            Assert.Equal("queue", key.SelectSingleNode("HoverSpeech").InnerText);
+        }
+
+        [Fact]
+        public void ResizingScalesTheKeysAndTheScaleStaysForTheNextKeyboard()
+        {
+            Start();
+            int key = Key(20).Width;
+            int width = form.Width;
+            form.Width = width * 3 / 2;
+            Pump(200);
+            Assert.InRange(Key(20).Width, key * 14 / 10, key * 16 / 10);
+            Assert.InRange(Settings.Default.XScaling, 1.4, 1.6);
+            form.OpenMRUFile(Keyboard("next", 0));
+            Pump(200);
+            Assert.InRange(form.Width, width * 14 / 10, width * 16 / 10);
+        }
     }
 }

@@ -2117,7 +2117,7 @@ namespace Glass
 					{
 						AddToCommList = false;
 						
-						Keys = btn[i].Actions.Substring(stringIndex + 16);
+						Keys = btn[i].Actions.Substring(stringIndex + 15);
 						Keys = Keys.Substring(0, Keys.IndexOf(@">"));
 						if (Keys.Length>2) // cut leading :
 						{
