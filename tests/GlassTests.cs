@@ -29,6 +29,9 @@ namespace Tests
             MainForm.ThreeByThreeGrid = false;
             MainForm.MouseToScreen = false;
             MainForm.MouseCaptured = false;
+            MainForm.FirstPress = -1;
+            MainForm.CurrentButton = 0;
+            MainForm.LastCharacter = " ";
             form = new MainForm(first, second);
             form.Show();
             form.Activate();
@@ -335,12 +338,15 @@ namespace Tests
             Settings.Default.HoverTime = 1;
             Start(Keyboard("edit", 1));
             Voice voice = Listen();
-            Cursor.Position = new Point(5, 5);
-            Pump(100);
-            Cursor.Position = Centre(Key(25));
-            Assert.True(PumpUntil(() => voice.Spoken.Contains("y;")));
-            Assert.Equal(25, MainForm.HoverMouse);
+
+            // Mono tracks the pointer's entering and resting on a control for the first thread that
+            // used the display, and the tests run on several threads: the test raises both events
+            // as the pointer arriving and resting on the key would.
+            Call(Key(25), "OnMouseEnter", EventArgs.Empty);
             Assert.True(PumpUntil(() => MainForm.LastCharacter == "y"));
+            form.btn_MouseHover(Key(25), EventArgs.Empty);
+            Assert.EndsWith("y;", voice.Spoken);
+            Assert.Equal(25, MainForm.HoverMouse);
         }
 
         private static void Press(byte vk)
@@ -488,7 +494,7 @@ namespace Tests
                 Assert.True(PumpUntil(() => MainForm.CurrentButton == 25));
                 Assert.Equal(Color.Red, Key(25).OuterBorderColor);
                 Joystick(file, 36044, 19660, -1, 1);
-                Assert.True(PumpUntil(() => MainForm.LastCharacter == "y"));
+                Assert.True(PumpUntil(() => MainForm.LastCharacter == "y"), MainForm.CurrentButton + " " + MainForm.LastCharacter + " " + Get<Timer>(form, "tmrHover").Enabled + " " + SettingsClass.MouseOption + SettingsClass.InputMethod);
 
                 SettingsClass.JoystickOption = 1;
                 Joystick(file, 32767, 32767, -1, 0);
