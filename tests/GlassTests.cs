@@ -712,6 +712,9 @@ namespace Tests
         {
             Start(Keyboard("editable", 0));
             ToolStripMenuItem edit = Get<ToolStripMenuItem>(form, "editkeyToolStripMenuItem");
+            MainForm.HoverMouse = -1;
+            edit.PerformClick();
+            Assert.Empty(Application.OpenForms.Cast<Form>().OfType<frmEdit>().Where(f => f.Visible));
             MainForm.HoverMouse = 0;
             Call(form, "contextMenuStrip2_Opening", null, new System.ComponentModel.CancelEventArgs());
             Assert.False(edit.Available);

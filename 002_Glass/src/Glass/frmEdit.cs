@@ -19,12 +19,18 @@ namespace Glass
 
         public frmEdit()
         {
-            key = MainForm.btn[MainForm.HoverMouse];
             Text = "Edit key";
             FormBorderStyle = FormBorderStyle.FixedDialog;
             StartPosition = FormStartPosition.CenterScreen;
             ClientSize = new Size(360, 170);
             TopMost = true;
+            if (MainForm.HoverMouse < 0)
+            {
+                // No key has been under the pointer yet, so there is nothing to edit.
+                Shown += (s, e) => Close();
+                return;
+            }
+            key = MainForm.btn[MainForm.HoverMouse];
             AddField("Caption", txtCaption, key.Text, 10);
             AddField("Text to insert", txtInsert, key.TextToInsert, 40);
             AddField("Actions", txtActions, key.Actions, 70);
