@@ -235,12 +235,15 @@ namespace Tests
             Assert.Equal(24, Status.BackgroundImage.Width);
             Form crosshairs = GetStatic<Form>(typeof(MainForm), "cr");
             Assert.True(crosshairs.Visible);
-            Assert.Equal(201, crosshairs.Top);
+            Func<int, int, bool> onLine = (x, y) => crosshairs.Region.IsVisible(crosshairs.PointToClient(new Point(x, y)));
+            Assert.True(onLine(100, 201) && onLine(401, 700));
+            Assert.False(onLine(100, 220) || onLine(400, 200));
 
             Cursor.Position = new Point(400, 250);
             crosshairs.Invalidate();
             Pump(50);
-            Assert.Equal(251, crosshairs.Top);
+            Assert.True(onLine(100, 251));
+            Assert.False(onLine(100, 201));
             Tick("MouseTimer");
             Assert.False(crosshairs.Visible);
         }

@@ -1,8 +1,8 @@
 /*
- * Crosshairs through the pointer: this form is the horizontal line across the screen and it owns a
- * second form for the vertical line, so the screen stays visible between them. Both follow the
- * pointer when shown and on each Invalidate. Like the status form it closes its
- * first ShowDialog, which only hides it (hiding alone leaves the main form disabled under Mono).
+ * Crosshairs through the pointer: a form over the whole screen whose region is only a horizontal and
+ * a vertical line, so the screen stays visible and usable between them. The lines follow the pointer
+ * when shown and on each Invalidate. Like the status form it closes its first ShowDialog, which only
+ * hides it (hiding alone leaves the main form disabled under Mono).
  */
 using System;
 using System.Drawing;
@@ -12,21 +12,18 @@ namespace OneSwitchMouse.CrossHairsFrm
 {
     public class CrossHairs : Form
     {
-        private readonly Form vertical = new Form();
         private bool shownOnce;
+        private Point drawnAt = new Point(int.MinValue, int.MinValue);
 
         public CrossHairs()
         {
-            foreach (Form line in new[] { this, vertical })
-            {
-                line.FormBorderStyle = FormBorderStyle.None;
-                line.StartPosition = FormStartPosition.Manual;
-                line.ShowInTaskbar = false;
-                line.TopMost = true;
-                line.BackColor = Color.Red;
-                line.MinimumSize = new Size(1, 1);
-            }
+            FormBorderStyle = FormBorderStyle.None;
+            StartPosition = FormStartPosition.Manual;
+            ShowInTaskbar = false;
+            TopMost = true;
+            BackColor = Color.Red;
             Text = "Crosshairs";
+            Bounds = SystemInformation.VirtualScreen;
             FollowPointer();
         }
 
@@ -48,15 +45,8 @@ namespace OneSwitchMouse.CrossHairsFrm
         protected override void OnVisibleChanged(EventArgs e)
         {
             base.OnVisibleChanged(e);
-            if (Visible && shownOnce)
-            {
+            if (Visible)
                 FollowPointer();
-                vertical.Show();
-            }
-            else
-            {
-                vertical.Hide();
-            }
         }
 
         protected override void OnInvalidated(InvalidateEventArgs e)
@@ -69,13 +59,13 @@ namespace OneSwitchMouse.CrossHairsFrm
         private void FollowPointer()
         {
             Point p = Cursor.Position;
-            Rectangle screen = SystemInformation.VirtualScreen;
-            Rectangle across = new Rectangle(screen.Left, p.Y + 1, screen.Width, 2);
-            Rectangle down = new Rectangle(p.X + 1, screen.Top, 2, screen.Height);
-            if (Bounds != across)
-                Bounds = across;
-            if (vertical.Bounds != down)
-                vertical.Bounds = down;
+            if (p == drawnAt)
+                return;
+            drawnAt = p;
+            Point c = PointToClient(p);
+            var lines = new Region(new Rectangle(0, c.Y + 1, Width, 2));
+            lines.Union(new Rectangle(c.X + 1, 0, 2, Height));
+            Region = lines;
         }
     }
 }

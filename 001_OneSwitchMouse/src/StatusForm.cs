@@ -20,8 +20,10 @@ namespace OneSwitchMouse.StatusFrm
             ShowInTaskbar = false;
             TopMost = true;
             BackColor = Color.White;
-            BackgroundImageLayout = ImageLayout.Center;
+            BackgroundImageLayout = ImageLayout.None;
             ClientSize = new Size(34, 34);
+            // Mono makes a form at least about 110 pixels wide: the region keeps it to the image.
+            Region = new Region(new Rectangle(0, 0, 34, 34));
         }
 
         protected override bool ShowWithoutActivation
