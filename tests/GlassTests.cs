@@ -161,11 +161,13 @@ namespace Tests
         public void TheEditBoxStyleClearsBacksAndSpeaksTheMessage()
         {
             Start(Keyboard("edit", 1, "7", "BS", "", "<Message BackSpace>", "8", "CL", "", "<Message Clear>", "88", "SP", "", "<Message Speak>"));
+            Voice voice = Listen();
             Click("h");
             Click("i");
             Click("BS");
             Assert.Equal("h", EditBox.Text);
             Click("SP");
+            Assert.Equal("h;", voice.Spoken);
             Click("CL");
             Assert.Equal("", EditBox.Text);
         }
