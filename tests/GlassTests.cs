@@ -435,27 +435,18 @@ namespace Tests
         [Fact]
         public void JoystickButtonsScan()
         {
-            string file = Path.GetTempFileName();
+            string file = Device("STUB_JOYSTICK");
             Joystick(file, 32767, 32767, -1, 0, 0);
-            Environment.SetEnvironmentVariable("STUB_JOYSTICK", file);
             Settings.Default.InputMethod = 2;
             Settings.Default.ScanningOption = 1;
             Settings.Default.ScanningOptionSwitches = 1;
-            try
-            {
-                Start();
-                Joystick(file, 32767, 32767, -1, 0, 1);
-                Assert.True(PumpUntil(() => Key(0).OuterBorderColor == Color.Red));
-                Joystick(file, 32767, 32767, -1, 0, 0);
-                Pump(200);
-                Joystick(file, 32767, 32767, -1, 1, 0);
-                Assert.True(PumpUntil(() => MainForm.FirstPress == 1));
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("STUB_JOYSTICK", null);
-                File.Delete(file);
-            }
+            Start();
+            Joystick(file, 32767, 32767, -1, 0, 1);
+            Assert.True(PumpUntil(() => Key(0).OuterBorderColor == Color.Red));
+            Joystick(file, 32767, 32767, -1, 0, 0);
+            Pump(200);
+            Joystick(file, 32767, 32767, -1, 1, 0);
+            Assert.True(PumpUntil(() => MainForm.FirstPress == 1));
         }
 
         [Fact]
@@ -486,37 +477,28 @@ namespace Tests
         [Fact]
         public void TheJoystickPointsAtKeysMovesACursorAndThePointer()
         {
-            string file = Path.GetTempFileName();
+            string file = Device("STUB_JOYSTICK");
             Joystick(file, 36044, 19660, -1, 0);
-            Environment.SetEnvironmentVariable("STUB_JOYSTICK", file);
             Settings.Default.InputMethod = 4;
-            try
-            {
-                Start();
-                Assert.True(PumpUntil(() => MainForm.CurrentButton == 25));
-                Assert.Equal(Color.Red, Key(25).OuterBorderColor);
-                Joystick(file, 36044, 19660, -1, 1);
-                Assert.True(PumpUntil(() => MainForm.LastCharacter == "y"), MainForm.CurrentButton + " " + MainForm.LastCharacter + " " + Get<Timer>(form, "tmrHover").Enabled + " " + SettingsClass.MouseOption + SettingsClass.InputMethod);
+            Start();
+            Assert.True(PumpUntil(() => MainForm.CurrentButton == 25));
+            Assert.Equal(Color.Red, Key(25).OuterBorderColor);
+            Joystick(file, 36044, 19660, -1, 1);
+            Assert.True(PumpUntil(() => MainForm.LastCharacter == "y"));
 
-                SettingsClass.JoystickOption = 1;
-                Joystick(file, 32767, 32767, -1, 0);
-                Pump(200);
-                Joystick(file, 60000, 32767, -1, 0);
-                Assert.True(PumpUntil(() => MainForm.CurrentButton == 26));
-                Joystick(file, 32767, 32767, 18000, 0);
-                Assert.True(PumpUntil(() => MainForm.CurrentButton == 46));
+            SettingsClass.JoystickOption = 1;
+            Joystick(file, 32767, 32767, -1, 0);
+            Pump(200);
+            Joystick(file, 60000, 32767, -1, 0);
+            Assert.True(PumpUntil(() => MainForm.CurrentButton == 26));
+            Joystick(file, 32767, 32767, 18000, 0);
+            Assert.True(PumpUntil(() => MainForm.CurrentButton == 46));
 
-                MainForm.MouseToScreen = true;
-                Cursor.Position = new Point(300, 300);
-                Joystick(file, 32767 + 12000, 32767, -1, 0);
-                Assert.True(PumpUntil(() => Cursor.Position.X >= 330));
-                Assert.Equal(300, Cursor.Position.Y);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("STUB_JOYSTICK", null);
-                File.Delete(file);
-            }
+            MainForm.MouseToScreen = true;
+            Cursor.Position = new Point(300, 300);
+            Joystick(file, 32767 + 12000, 32767, -1, 0);
+            Assert.True(PumpUntil(() => Cursor.Position.X >= 330));
+            Assert.Equal(300, Cursor.Position.Y);
         }
 
         [Fact]
@@ -581,42 +563,33 @@ namespace Tests
         [Fact]
         public void TheCirqueTouchpadHighlightsAndClicksKeysOrMovesThePointer()
         {
-            string file = Path.GetTempFileName();
+            string file = Device("STUB_TOUCHPAD");
             File.WriteAllText(file, "0 0 0");
-            Environment.SetEnvironmentVariable("STUB_TOUCHPAD", file);
             Settings.Default.InputMethod = 1;
-            try
-            {
-                Start();
-                Touch(file, 979, 504, 40);
-                Assert.Equal(25, MainForm.CurrentButton);
-                Assert.Equal(Color.Red, Key(25).OuterBorderColor);
-                Touch(file, 979, 504, 0);
-                Assert.Equal("y", MainForm.LastCharacter);
+            Start();
+            Touch(file, 979, 504, 40);
+            Assert.Equal(25, MainForm.CurrentButton);
+            Assert.Equal(Color.Red, Key(25).OuterBorderColor);
+            Touch(file, 979, 504, 0);
+            Assert.Equal("y", MainForm.LastCharacter);
 
-                SettingsClass.TouchPadOption = 2;
-                Cursor.Position = new Point(300, 300);
-                Touch(file, 500, 500, 40);
-                Touch(file, 800, 500, 40);
-                Assert.True(PumpUntil(() => Cursor.Position.X > 310));
-                Touch(file, 800, 500, 0);
-                var x = new XEvents();
-                Touch(file, 800, 800, 40);
-                Touch(file, 800, 800, 0);
-                Assert.Equal("down Left;up Left;", x.Take());
-                x.Stop();
+            SettingsClass.TouchPadOption = 2;
+            Cursor.Position = new Point(300, 300);
+            Touch(file, 500, 500, 40);
+            Touch(file, 800, 500, 40);
+            Assert.True(PumpUntil(() => Cursor.Position.X > 310));
+            Touch(file, 800, 500, 0);
+            var x = new XEvents();
+            Touch(file, 800, 800, 40);
+            Touch(file, 800, 800, 0);
+            Assert.Equal("down Left;up Left;", x.Take());
+            x.Stop();
 
-                SettingsClass.InputMethod = 2;
-                SettingsClass.ScanningOption = 5;
-                SettingsClass.ScanningOptionSwitches = 1;
-                Touch(file, 100, 500, 40);
-                Assert.Equal(1, MainForm.FirstPress);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("STUB_TOUCHPAD", null);
-                File.Delete(file);
-            }
+            SettingsClass.InputMethod = 2;
+            SettingsClass.ScanningOption = 5;
+            SettingsClass.ScanningOptionSwitches = 1;
+            Touch(file, 100, 500, 40);
+            Assert.Equal(1, MainForm.FirstPress);
         }
 
         [Fact]

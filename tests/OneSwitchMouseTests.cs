@@ -251,23 +251,14 @@ namespace Tests
         [Fact]
         public void JoystickButtonsActAsTheSwitch()
         {
-            string file = Path.GetTempFileName();
+            string file = Device("STUB_JOYSTICK");
             File.WriteAllText(file, "32767 32767 -1 0 0");
-            Environment.SetEnvironmentVariable("STUB_JOYSTICK", file);
-            try
-            {
-                Start();
-                File.WriteAllText(file, "32767 32767 -1 0 1");
-                Assert.True(PumpUntil(() => SwitchState == State.SettingMouseDirection));
-                File.WriteAllText(file, "32767 32767 -1 0 0");
-                Assert.True(PumpUntil(() => Control<Timer>("AccellerationTimer").Enabled));
-                Control<Timer>("AccellerationTimer").Enabled = false;
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("STUB_JOYSTICK", null);
-                File.Delete(file);
-            }
+            Start();
+            File.WriteAllText(file, "32767 32767 -1 0 1");
+            Assert.True(PumpUntil(() => SwitchState == State.SettingMouseDirection));
+            File.WriteAllText(file, "32767 32767 -1 0 0");
+            Assert.True(PumpUntil(() => Control<Timer>("AccellerationTimer").Enabled));
+            Control<Timer>("AccellerationTimer").Enabled = false;
         }
 
         [Fact]
@@ -280,30 +271,21 @@ namespace Tests
         [Fact]
         public void TheTactixTouchpadPressesAndReleasesTheSwitch()
         {
-            string file = Path.GetTempFileName();
+            string file = Device("STUB_TOUCHPAD");
             File.WriteAllText(file, "0 0 0");
-            Environment.SetEnvironmentVariable("STUB_TOUCHPAD", file);
-            try
-            {
-                Start();
-                File.WriteAllText(file, "500 500 40");
-                Pump(200);
-                Assert.Equal(State.Waiting, SwitchState);
+            Start();
+            File.WriteAllText(file, "500 500 40");
+            Pump(200);
+            Assert.Equal(State.Waiting, SwitchState);
 
-                Control<CheckBox>("checkBoxTactix").Checked = true;
-                Assert.True(PumpUntil(() => SwitchState == State.SettingMouseDirection));
-                Assert.True(TouchClass.Touching);
-                File.WriteAllText(file, "500 500 15");
-                Assert.True(PumpUntil(() => Control<Timer>("AccellerationTimer").Enabled));
-                Assert.False(TouchClass.Touching);
-                Assert.True(TouchClass.KillMouseInput);
-                Control<Timer>("AccellerationTimer").Enabled = false;
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("STUB_TOUCHPAD", null);
-                File.Delete(file);
-            }
+            Control<CheckBox>("checkBoxTactix").Checked = true;
+            Assert.True(PumpUntil(() => SwitchState == State.SettingMouseDirection));
+            Assert.True(TouchClass.Touching);
+            File.WriteAllText(file, "500 500 15");
+            Assert.True(PumpUntil(() => Control<Timer>("AccellerationTimer").Enabled));
+            Assert.False(TouchClass.Touching);
+            Assert.True(TouchClass.KillMouseInput);
+            Control<Timer>("AccellerationTimer").Enabled = false;
         }
 
         [Fact]

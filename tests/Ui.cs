@@ -17,11 +17,28 @@ namespace Tests
             Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
         }
 
+        private readonly System.Collections.Generic.List<string> devices = new System.Collections.Generic.List<string>();
+
+        /// <summary>A file for a device stand-in, named by the environment variable until the test ends.</summary>
+        protected string Device(string variable)
+        {
+            string file = System.IO.Path.GetTempFileName();
+            Environment.SetEnvironmentVariable(variable, file);
+            devices.Add(variable);
+            devices.Add(file);
+            return file;
+        }
+
         public virtual void Dispose()
         {
             foreach (Form f in new System.Collections.ArrayList(Application.OpenForms))
                 f.Dispose();
             Pump(50);
+            for (int i = 0; i < devices.Count; i += 2)
+            {
+                Environment.SetEnvironmentVariable(devices[i], null);
+                System.IO.File.Delete(devices[i + 1]);
+            }
         }
 
         protected static void Pump(int ms)
