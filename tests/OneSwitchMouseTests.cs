@@ -26,11 +26,13 @@ namespace Tests
             form.Dispose();
         }
 
+        /// <summary>Shows and activates the form, as Application.Run does in Main.</summary>
         private MainForm Start()
         {
             form = new MainForm();
             form.Show();
-            Pump(200);
+            form.Activate();
+            Assert.True(PumpUntil(() => !form.Visible));
             return form;
         }
 
@@ -63,8 +65,14 @@ namespace Tests
         [Fact]
         public void StartHidesTheFormAndTheTrayMenuHoldsSettingsAndExit()
         {
+            for (int i = 0; i < 3; i++)
+            {
+                Start();
+                Pump(500);
+                Assert.Equal("", OnScreen("One Switch Mouse"));
+                Stop();
+            }
             Start();
-            Assert.False(form.Visible);
             ContextMenuStrip menu = Control<NotifyIcon>("notifyIcon").ContextMenuStrip;
             Assert.Equal(new[] { "Settings", "Exit" }, menu.Items.Cast<ToolStripItem>().Select(i => i.Text).ToArray());
             Assert.False(Status.Visible);
@@ -221,7 +229,19 @@ namespace Tests
             form.SwitchDown();
             Tick("MouseTimer");
             Assert.Equal("up Left;", x.Take());
+            Tick("MouseTimer");
+            Assert.Equal("", x.Take());
             x.Stop();
+
+            // Beside the right edge the status form lies left of the pointer, not under it.
+            Rectangle screen = SystemInformation.VirtualScreen;
+            var target = new Target(new Rectangle(screen.Right - 200, 300, 200, 200));
+            Cursor.Position = new Point(screen.Right - 20, 400);
+            form.SwitchDown();
+            Pump(300);
+            Set(form, "SwitchState", State.LeftClick);
+            form.SwitchUp();
+            Assert.True(PumpUntil(() => target.Presses == 1));
         }
 
         [Fact]
@@ -233,19 +253,27 @@ namespace Tests
             Cursor.Position = new Point(400, 200);
             form.SwitchDown();
             Assert.Equal(24, Status.BackgroundImage.Width);
-            Form crosshairs = GetStatic<Form>(typeof(MainForm), "cr");
-            Assert.True(crosshairs.Visible);
-            Func<int, int, bool> onLine = (x, y) => crosshairs.Region.IsVisible(crosshairs.PointToClient(new Point(x, y)));
-            Assert.True(onLine(100, 201) && onLine(401, 700));
-            Assert.False(onLine(100, 220) || onLine(400, 200));
+            Form across = GetStatic<Form>(typeof(MainForm), "cr");
+            Form down = Get<Form>(across, "vertical");
+            Assert.True(across.Visible && down.Visible);
+            Rectangle screen = SystemInformation.VirtualScreen;
+            Assert.Equal(new Rectangle(screen.Left, 201, screen.Width, 2), across.Bounds);
+            Assert.Equal(new Rectangle(401, screen.Top, 2, screen.Height), down.Bounds);
 
             Cursor.Position = new Point(400, 250);
-            crosshairs.Invalidate();
+            across.Invalidate();
             Pump(50);
-            Assert.True(onLine(100, 251));
-            Assert.False(onLine(100, 201));
+            Assert.Equal(251, across.Top);
+            Assert.Equal(401, down.Left);
+
+            // The screen beside the lines takes a click.
+            var target = new Target(new Rectangle(300, 150, 200, 200));
+            Cursor.Position = new Point(380, 230);
+            mouse_event(2, 0, 0, 0, 0);
+            mouse_event(4, 0, 0, 0, 0);
+            Assert.True(PumpUntil(() => target.Presses == 1));
             Tick("MouseTimer");
-            Assert.False(crosshairs.Visible);
+            Assert.False(across.Visible || down.Visible);
         }
 
         [Fact]

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Drawing;
 using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
@@ -128,6 +129,34 @@ namespace Tests
             public void Stop()
             {
                 hook.Stop();
+            }
+        }
+
+        /// <summary>The ids of the windows on screen whose name matches, as xdotool finds them.</summary>
+        protected static string OnScreen(string name)
+        {
+            var info = new ProcessStartInfo("xdotool", "search --onlyvisible --name \"" + name + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
+            using (Process p = Process.Start(info))
+            {
+                string ids = p.StandardOutput.ReadToEnd();
+                p.WaitForExit();
+                return ids.Trim();
+            }
+        }
+
+        /// <summary>A plain window at the bounds given that counts the mouse presses it gets.</summary>
+        protected class Target : Form
+        {
+            public int Presses;
+
+            public Target(Rectangle bounds)
+            {
+                FormBorderStyle = FormBorderStyle.None;
+                StartPosition = FormStartPosition.Manual;
+                Bounds = bounds;
+                MouseDown += (s, e) => Presses++;
+                Show();
+                Pump(300);
             }
         }
 

@@ -1,8 +1,9 @@
 /*
- * Crosshairs through the pointer: a form over the whole screen whose region is only a horizontal and
- * a vertical line, so the screen stays visible and usable between them. The lines follow the pointer
- * when shown and on each Invalidate. Like the status form it closes its first ShowDialog, which only
- * hides it (hiding alone leaves the main form disabled under Mono).
+ * Crosshairs through the pointer: a horizontal and a vertical red line, each a popup window two pixels
+ * thick across the whole screen, which the window manager neither frames nor resizes, so the screen
+ * between them stays visible and takes clicks. The lines follow the pointer when shown and on each
+ * Invalidate. Like the status form it closes its first ShowDialog, which only hides it (hiding alone
+ * leaves the main form disabled under Mono).
  */
 using System;
 using System.Drawing;
@@ -10,26 +11,45 @@ using System.Windows.Forms;
 
 namespace OneSwitchMouse.CrossHairsFrm
 {
-    public class CrossHairs : Form
+    /// <summary>One line of the crosshairs.</summary>
+    public class CrossHairLine : Form
     {
-        private bool shownOnce;
-        private Point drawnAt = new Point(int.MinValue, int.MinValue);
-
-        public CrossHairs()
+        public CrossHairLine()
         {
             FormBorderStyle = FormBorderStyle.None;
             StartPosition = FormStartPosition.Manual;
             ShowInTaskbar = false;
             TopMost = true;
             BackColor = Color.Red;
-            Text = "Crosshairs";
-            Bounds = SystemInformation.VirtualScreen;
-            FollowPointer();
+        }
+
+        protected override CreateParams CreateParams
+        {
+            get
+            {
+                CreateParams p = base.CreateParams;
+                p.Style |= unchecked((int)0x80000000); // WS_POPUP
+                return p;
+            }
         }
 
         protected override bool ShowWithoutActivation
         {
             get { return true; }
+        }
+    }
+
+    /// <summary>The horizontal line, which shows and moves the vertical one with it.</summary>
+    public class CrossHairs : CrossHairLine
+    {
+        private bool shownOnce;
+        private Point drawnAt = new Point(int.MinValue, int.MinValue);
+        private readonly CrossHairLine vertical = new CrossHairLine();
+
+        public CrossHairs()
+        {
+            Text = "Crosshairs";
+            FollowPointer();
         }
 
         protected override void OnShown(EventArgs e)
@@ -45,6 +65,7 @@ namespace OneSwitchMouse.CrossHairsFrm
         protected override void OnVisibleChanged(EventArgs e)
         {
             base.OnVisibleChanged(e);
+            vertical.Visible = Visible;
             if (Visible)
                 FollowPointer();
         }
@@ -62,10 +83,9 @@ namespace OneSwitchMouse.CrossHairsFrm
             if (p == drawnAt)
                 return;
             drawnAt = p;
-            Point c = PointToClient(p);
-            var lines = new Region(new Rectangle(0, c.Y + 1, Width, 2));
-            lines.Union(new Rectangle(c.X + 1, 0, 2, Height));
-            Region = lines;
+            Rectangle screen = SystemInformation.VirtualScreen;
+            Bounds = new Rectangle(screen.Left, p.Y + 1, screen.Width, 2);
+            vertical.Bounds = new Rectangle(p.X + 1, screen.Top, 2, screen.Height);
         }
     }
 }

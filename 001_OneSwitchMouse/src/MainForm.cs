@@ -943,8 +943,15 @@ namespace OneSwitchMouse
   
         private void MainForm_Shown(object sender, EventArgs e)
         {
-            // The form is hidden as soon as it is first shown, so the application starts with only
-            // the tray icon visible.
+            // The form is hidden as soon as the window manager has put it on screen and activated
+            // it, so the application starts with only the tray icon visible. Hidden any sooner, it
+            // could still be mapped by the window manager afterwards.
+            this.Activated += new System.EventHandler(this.MainForm_FirstActivated);
+        }
+
+        private void MainForm_FirstActivated(object sender, EventArgs e)
+        {
+            this.Activated -= new System.EventHandler(this.MainForm_FirstActivated);
             this.Visible = false;
         }
 
@@ -1243,7 +1250,10 @@ namespace OneSwitchMouse
 
                     /* mouse_up after drag */
                     if (Dragging)
+                    {
                         mouse_event(MouseEventFlags.LEFTUP, 0, 0, 0, 0);
+                        Dragging = false;
+                    }
 
                     // Once an action state is reached, the direction is cleared. A release then
                     // performs the action and does not move the pointer.

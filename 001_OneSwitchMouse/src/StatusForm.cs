@@ -1,7 +1,8 @@
 /*
  * The small borderless form that SwitchDown puts beside the pointer; its BackgroundImage shows the
  * direction or action the switch has reached. MainFormLoad opens it with ShowDialog and goes on, so it
- * closes the dialog, which only hides it, the first time it is shown.
+ * closes the dialog, which only hides it, the first time it is shown. A popup window, the window
+ * manager leaves it alone: it is exactly the image's size and never lies under the pointer.
  */
 using System;
 using System.Drawing;
@@ -22,8 +23,16 @@ namespace OneSwitchMouse.StatusFrm
             BackColor = Color.White;
             BackgroundImageLayout = ImageLayout.None;
             ClientSize = new Size(34, 34);
-            // Mono makes a form at least about 110 pixels wide: the region keeps it to the image.
-            Region = new Region(new Rectangle(0, 0, 34, 34));
+        }
+
+        protected override CreateParams CreateParams
+        {
+            get
+            {
+                CreateParams p = base.CreateParams;
+                p.Style |= unchecked((int)0x80000000); // WS_POPUP
+                return p;
+            }
         }
 
         protected override bool ShowWithoutActivation
