@@ -39,16 +39,20 @@ namespace Tests
             return form;
         }
 
+        private void Stop()
+        {
+            var hook = Get<gma.System.Windows.UserActivityHook>(form, "actHook");
+            if (hook != null)
+                hook.Stop();
+            form.Close();
+            form.Dispose();
+            form = null;
+        }
+
         public override void Dispose()
         {
             if (form != null)
-            {
-                var hook = Get<gma.System.Windows.UserActivityHook>(form, "actHook");
-                if (hook != null)
-                    hook.Stop();
-                form.Close();
-                form.Dispose();
-            }
+                Stop();
             Settings.Default.Reload();
             base.Dispose();
         }
@@ -121,6 +125,28 @@ namespace Tests
         }
 
         [Fact]
+        public void EveryStyleShowsEveryKeyWholeAndTheLastRowAndColumnTakeClicks()
+        {
+            foreach (string keyboard in new[] { "default.xml", Keyboard("edit", 1), Keyboard("panel", 2) })
+            {
+                Start(keyboard, keyboard == "default.xml" ? "" : "Position(100,200,600,300)");
+                Tick("ApplicationTimer");
+                Pump(200);
+                Rectangle client = form.RectangleToScreen(form.ClientRectangle);
+                foreach (GlassButton key in MainForm.btn.Where(b => b.Visible))
+                    Assert.True(client.Contains(key.RectangleToScreen(key.ClientRectangle)), keyboard + " key " + key.Index);
+                foreach (int index in new[] { 9, 29, 49, 69, 80, 81, 82, 88 })
+                {
+                    Cursor.Position = Centre(Key(index));
+                    mouse_event(2, 0, 0, 0, 0);
+                    mouse_event(4, 0, 0, 0, 0);
+                    Assert.True(PumpUntil(() => GetStatic<int>(typeof(MainForm), "ButtonToNudge") == index), keyboard + " key " + index);
+                }
+                Stop();
+            }
+        }
+
+        [Fact]
         public void KeysTypeIntoTheEditBoxWithShiftLatchingAndTheShiftTable()
         {
             Start(Keyboard("edit", 1, "41", "n", "<Nudge:200>n", ""));
@@ -166,8 +192,10 @@ namespace Tests
             Click("i");
             Click("BS");
             Assert.Equal("h", EditBox.Text);
+            Click("x");
+            Assert.Equal("hx", EditBox.Text);
             Click("SP");
-            Assert.Equal("h;", voice.Spoken);
+            Assert.Equal("hx;", voice.Spoken);
             Click("CL");
             Assert.Equal("", EditBox.Text);
         }
@@ -252,12 +280,13 @@ namespace Tests
         }
 
         [Fact]
-        public void ActionsChangeSpeedVolumeSpeakRunAndSwitchKeyboards()
+        public void ActionsChangeSpeedVolumeSpeakPlayRunAndSwitchKeyboards()
         {
             string ran = Path.Combine(Path.GetTempPath(), "glass-run-" + Guid.NewGuid());
             Start(Keyboard("actions", 1, "20", "F", "", "<Faster>", "21", "S", "", "<Slower>", "22", "L", "", "<Louder>", "23", "Q", "", "<Quieter>",
                 "24", "Sp", "", "<Speak:hello there>", "25", "Run", "", "<Run:touch " + ran + ">", "26", "Go", "", "<ChooseGrid:other,5,6>",
-                "27", "M1", "", "<Map1>", "28", "P", "", "<PauseScanning>", "29", "T", "", "<ToggleKeyboardandScreen>", "48", "Ba", "", "<Back>"));
+                "27", "M1", "", "<Map1>", "28", "P", "", "<PauseScanning>", "29", "T", "", "<ToggleKeyboardandScreen>", "48", "Ba", "", "<Back>",
+                "42", "Pl", "", "<Play:ding>", "43", "Pm", "", "<Play:missing>"));
             Keyboard("other", 0, "48", "Ba", "", "<Back>");
             Voice voice = Listen();
             Timer scan = Get<Timer>(form, "ScanTimer");
@@ -276,6 +305,15 @@ namespace Tests
 
             Click(24);
             Assert.Equal("hello there;", voice.Spoken);
+
+            Directory.CreateDirectory(Path.Combine(Dir, "Keyboards", "Sounds"));
+            File.Copy(Path.Combine(Dir, "0.wav"), Path.Combine(Dir, "Keyboards", "Sounds", "ding.wav"), true);
+            Click(43);
+            Click(42);
+            var audio = GetStatic<Microsoft.VisualBasic.Devices.Computer>(typeof(MainForm), "Computer").Audio;
+            var player = Get<System.Media.SoundPlayer>(audio, "m_Player");
+            Assert.EndsWith("ding.wav", ((FileStream)player.Stream).Name);
+            Assert.True(PumpUntil(() => player.IsLoadCompleted));
             Click(25);
             Assert.True(PumpUntil(() => File.Exists(ran)));
             File.Delete(ran);
@@ -637,6 +675,7 @@ namespace Tests
                 Peers.Add(peer);
                 NetworkStream stream = peer.GetStream();
 
+                Send(stream, "play:missing.wav");
                 Send(stream, "title:Remote");
                 Assert.True(PumpUntil(() => form.Text == "remote"));
                 Send(stream, "getkeyboardname");
@@ -680,6 +719,14 @@ namespace Tests
             Assert.True(PumpUntil(() => down.Left == 298 && across.Top == 198));
             Cursor.Position = new Point(350, 260);
             Assert.True(PumpUntil(() => down.Left == 348 && across.Top == 258));
+            Assert.Equal(1, down.Width);
+            Assert.Equal(1, across.Height);
+
+            Cursor.Position = Centre(Key(25));
+            Pump(200);
+            mouse_event(2, 0, 0, 0, 0);
+            mouse_event(4, 0, 0, 0, 0);
+            Assert.True(PumpUntil(() => MainForm.LastCharacter == "y"));
         }
 
         [Fact]
@@ -706,8 +753,8 @@ namespace Tests
                 driver.Stop();
                 TextBox[] boxes = dialog.Controls.OfType<TextBox>().ToArray();
                 Assert.Equal("q", boxes[0].Text);
-                boxes[0].Text = "Qu";
-                boxes[1].Text = "qu";
+                boxes[0].Text = "k";
+                boxes[1].Text = "k";
                 boxes[2].Text = "<Speak:queue>";
                 boxes[3].Text = "queue";
                 ((Button)dialog.AcceptButton).PerformClick();
@@ -716,13 +763,23 @@ namespace Tests
             edit.PerformClick();
             driver.Dispose();
 
-            Assert.Equal("Qu", Key(20).Text);
+            Assert.Equal("k", Key(20).Text);
             Assert.Equal("<Speak:queue>", Key(20).Actions);
             var saved = new XmlDocument();
             saved.Load(Path.Combine(Dir, "Keyboards", "editable.xml"));
             XmlNode key = saved.DocumentElement.SelectSingleNode("Button[Index=\"20\"]");
-            Assert.Equal("qu", key.SelectSingleNode("TextToInsert").InnerText);
+            Assert.Equal("k", key.SelectSingleNode("TextToInsert").InnerText);
             Assert.Equal("queue", key.SelectSingleNode("HoverSpeech").InnerText);
+
+            Click("Shift");
+            Assert.Equal("K", Key(20).Text);
+            Click("Shift");
+            Click("Shift");
+            Assert.Equal("k", Key(20).Text);
+            Assert.Equal("k", Key(20).TextToInsert);
+            form.OpenMRUFile("editable.xml");
+            Pump(200);
+            Assert.Equal("k", Key(20).Text);
         }
 
         [Fact]

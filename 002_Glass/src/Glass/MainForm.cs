@@ -1179,7 +1179,8 @@ namespace Glass
 						break;
 
 					case "play":
-						Computer.Audio.Play(Parameters[0]);
+						// Opened here, so that a missing file fails in this call and not on the player's thread.
+						Computer.Audio.Play(File.OpenRead(Parameters[0]), Microsoft.VisualBasic.AudioPlayMode.Background);
 						break;
 						
 					case "speak":
@@ -2044,7 +2045,7 @@ namespace Glass
 							sFile = StartFolder + @"Keyboards\Sounds\" + sFile;
 						}
 						
-						Computer.Audio.Play(sFile);
+						Computer.Audio.Play(File.OpenRead(sFile), Microsoft.VisualBasic.AudioPlayMode.Background);
                     }
 
 					if ((stringIndex = btn[i].Actions.IndexOf("<Stop>")) >= 0)
@@ -2079,6 +2080,7 @@ namespace Glass
 								if (textBoxCommInput.Text.Length > 0)
 								{
 									textBoxCommInput.Text = textBoxCommInput.Text.Substring(0, textBoxCommInput.Text.Length - 1);
+									textBoxCommInput.SelectionStart = textBoxCommInput.Text.Length;
 								}
 								
 								break;
@@ -3052,8 +3054,9 @@ namespace Glass
 					HighlightBar.Height = btn[160].Top + btn[160].Height + topComms;
 				}
 				
-                pnlKeyboard.Width = btnWidth * Columns - 2;
-                pnlKeyboard.Height = btnHeight * Rows;
+                // The keys, their gaps and the edit box or message panel above them, with a margin all round.
+                pnlKeyboard.Width = topComms + btnWidth * Columns + columnGap + topComms;
+                pnlKeyboard.Height = topRows + btnHeight * Rows + rowGap + topComms;
 
                 this.Size = this.SizeFromClientSize(pnlKeyboard.Size);
 

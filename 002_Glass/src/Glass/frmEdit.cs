@@ -1,7 +1,8 @@
 /*
  * The "Edit key" dialog that the context menu opens for a key the user may edit: it edits the key
  * under the pointer (MainForm.HoverMouse), its caption, text to insert, actions and hover speech, and
- * OK saves the keyboard with MainForm.SaveGrid.
+ * OK saves the keyboard with MainForm.SaveGrid. The caption and text are also the ones the Shift latch
+ * puts back.
  */
 using System;
 using System.Drawing;
@@ -55,8 +56,8 @@ namespace Glass
 
         private void ok_Click(object sender, EventArgs e)
         {
-            key.Text = txtCaption.Text;
-            key.TextToInsert = txtInsert.Text;
+            MainForm.OriginalText[key.Index] = key.Text = txtCaption.Text;
+            MainForm.OriginalInsert[key.Index] = key.TextToInsert = txtInsert.Text;
             key.Actions = txtActions.Text;
             key.HoverSpeech = txtHoverSpeech.Text;
             MainForm.SaveGrid();

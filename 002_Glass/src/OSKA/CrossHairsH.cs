@@ -1,6 +1,8 @@
 /*
  * A 1000-by-1, always-on-top window with no control box, placed manually, whose black back colour
- * is also its TransparencyKey.
+ * is also its TransparencyKey. X shows neither the key nor a region, so it is a popup window, which
+ * the window manager neither frames nor resizes, and a line one pixel thick whatever size it is
+ * given, so that it never lies under the pointer it follows.
  */
 using System.ComponentModel;
 using System.Drawing;
@@ -29,7 +31,7 @@ namespace OSKA
 			BackColor = System.Drawing.Color.Black;
 			base.ClientSize = new System.Drawing.Size(1000, 1);
 			ControlBox = false;
-			base.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
+			base.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
 			base.Name = "CrossHairsH";
 			base.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
 			TopMost = true;
@@ -40,6 +42,25 @@ namespace OSKA
 		public CrossHairsH()
 		{
 			InitializeComponent();
+		}
+
+		protected override CreateParams CreateParams
+		{
+			get
+			{
+				CreateParams p = base.CreateParams;
+				p.Style |= unchecked((int)0x80000000); // WS_POPUP
+				return p;
+			}
+		}
+
+		protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+		{
+			if (width > height)
+				height = 1;
+			else
+				width = 1;
+			base.SetBoundsCore(x, y, width, height, specified);
 		}
 	}
 }
