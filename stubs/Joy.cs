@@ -1,7 +1,8 @@
 /*
  * Stand-in for the Joy joystick wrapper that Glass reads, only the members it calls. The joystick is
  * the file named by STUB_JOYSTICK (see JoystickFile.cs), driven the same way as the DirectInput
- * stand-in: Read takes a fresh sample, and throws while no joystick is attached.
+ * stand-in: Read takes a fresh sample, and reports a joystick that is not attached as one at rest
+ * (centred, no button down).
  */
 using Stubs;
 
@@ -9,7 +10,8 @@ namespace Joy
 {
     public class JoystickClass
     {
-        private int[] values = { JoystickFile.Maximum / 2, JoystickFile.Maximum / 2, -1 };
+        private static readonly int[] AtRest = { JoystickFile.Maximum / 2, JoystickFile.Maximum / 2, -1 };
+        private int[] values = AtRest;
 
         public JoystickClass(int index)
         {
@@ -33,7 +35,7 @@ namespace Joy
 
         public void Read()
         {
-            values = JoystickFile.Read();
+            values = JoystickFile.Attached ? JoystickFile.Read() : AtRest;
         }
 
         public bool this[byte button]

@@ -53,6 +53,8 @@ namespace Tests
         {
             if (form != null)
                 Stop();
+            if (listener != null)
+                listener.Stop();
             Settings.Default.Reload();
             base.Dispose();
         }
@@ -451,6 +453,25 @@ namespace Tests
         }
 
         [Fact]
+        public void PickingPauseScanningStopsTheScanUntilTheNextSwitchPress()
+        {
+            Settings.Default.InputMethod = 2;
+            Settings.Default.ScanningOption = 2;
+            Settings.Default.ScanningOptionSwitches = 0;
+            Settings.Default.ScanningOptionSpeed = 1;
+            Start(Keyboard("pause", 0, "0", "Pause", "", "<PauseScanning>"));
+            Assert.True(PumpUntil(() => Key(0).OuterBorderColor == Color.Red && Key(1).OuterBorderColor == Color.Red));
+            form.Switch2();
+            Assert.True(PumpUntil(() => Key(0).OuterBorderColor == Color.Red && Key(1).OuterBorderColor != Color.Red));
+            form.Switch2();
+            Pump(1000);
+            Assert.DoesNotContain(MainForm.btn, b => b.Visible && b.OuterBorderColor == Color.Red);
+            form.Switch2();
+            Assert.Equal(Red(2), Borders(0, 9));
+            Assert.True(PumpUntil(() => Key(20).OuterBorderColor == Color.Red));
+        }
+
+        [Fact]
         public void TheHighlightBarShowsTheScannedRow()
         {
             Settings.Default.InputMethod = 2;
@@ -555,41 +576,74 @@ namespace Tests
             Assert.True(PumpUntil(() => MainForm.FirstPress == 1));
         }
 
+        /// <summary>Drives the Touchpad window through the stand-in for the touchpad's driver program.</summary>
+        private static void Pad(string command)
+        {
+            System.Diagnostics.Process.Start(Path.Combine(Dir, "touchpad"), command).WaitForExit();
+            Pump(400);
+        }
+
         [Fact]
         public void TouchingAndSwipingTheTouchpadWindowSetNineDownAndNineUp()
         {
             Settings.Default.InputMethod = 1;
             Settings.Default.TouchPadOption = 1;
+            Cursor.Position = new Point(1000, 700);
             Start();
             OSKA.Touchpad pad = GetStatic<OSKA.Touchpad>(typeof(MainForm), "tp");
             Assert.True(pad.Visible);
-            Action<string, int, int> touch = (handler, x, y) => Call(pad, "Touchpad_" + handler, null, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0));
-            touch("MouseUp", 0, 0);
-            touch("MouseMove", 700, 200);
+            Pad("move 700 200");
             Assert.Equal(3, pad.NineDown);
-            touch("MouseMove", 690, 650);
-            touch("MouseUp", 690, 650);
+            Pad("move 690 650");
+            Pad("release");
             Assert.Equal(8, pad.NineUp);
+            Pad("move 100 900");
+            Assert.Equal(7, pad.NineDown);
+            Pad("move 100 880");
+            Pad("release");
+            Assert.Equal(5, pad.NineUp);
 
             SettingsClass.TouchPadOptionTap = 1;
-            touch("MouseMove", 100, 900);
-            Assert.Equal(7, pad.NineUp);
-            touch("MouseUp", 100, 900);
-            touch("MouseMove", 600, 880);
-            Assert.Equal(8, pad.NineDown);
+            Pad("move 600 880");
+            Assert.Equal(6, pad.NineUp);
+            Pad("release");
+            Pad("move 600 100");
+            Assert.Equal(2, pad.NineDown);
         }
 
         [Fact]
-        public void ATouchOnThePadWindowIsASwitchWhenScanning()
+        public void TouchesAndPadButtonsAreTheScanningSwitches()
         {
             Settings.Default.InputMethod = 2;
             Settings.Default.ScanningOption = 4;
             Settings.Default.ScanningOptionSwitches = 1;
+            Cursor.Position = new Point(1000, 700);
             Start();
-            OSKA.Touchpad pad = GetStatic<OSKA.Touchpad>(typeof(MainForm), "tp");
-            Point origin = pad.PointToScreen(Point.Empty);
-            Cursor.Position = new Point(origin.X + 20, origin.Y + 20);
-            Assert.True(PumpUntil(() => Key(0).OuterBorderColor == Color.Red));
+            Pad("move 200 500");
+            Pad("release");
+            Assert.Equal(Red(2), Borders(0, 9));
+            Assert.Equal(Color.Transparent, Key(20).OuterBorderColor);
+            Pad("move 300 400");
+            Pad("release");
+            Assert.Equal(Red(2), Borders(20, 29));
+            Pad("move 800 500");
+            Pad("release");
+            Assert.Equal(1, MainForm.FirstPress);
+            Stop();
+            GetStatic<Form>(typeof(MainForm), "tp").Dispose();
+
+            Settings.Default.ScanningOptionSwitches = 0;
+            Settings.Default.ScanningOptionSpeed = 20;
+            Start();
+            Pad("press 1");
+            Pad("release");
+            Assert.Equal(Red(2), Borders(0, 9));
+            Pad("press 1");
+            Pad("release");
+            Assert.Equal(Red(2), Borders(20, 29));
+            Pad("press 2");
+            Pad("release");
+            Assert.Equal(1, MainForm.FirstPress);
         }
 
         private static void Touch(string file, int x, int y, int z)
@@ -661,50 +715,93 @@ namespace Tests
             Pump(200);
         }
 
-        [Fact]
-        public void ATcpClientOnThisMachineRunsCommandsAndGetsReplies()
+        private TcpListener listener;
+
+        /// <summary>Starts the keyboard with tcp.txt pointing it at a server on this machine, and returns its connection.</summary>
+        private NetworkStream Connect(string keyboard = "")
         {
-            var listener = new TcpListener(IPAddress.Loopback, 0);
+            listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             string tcp = Path.Combine(Dir, "tcp.txt");
             File.WriteAllText(tcp, "<TCP><IP>127.0.0.1</IP><Port>" + ((IPEndPoint)listener.LocalEndpoint).Port + "</Port></TCP>");
             try
             {
-                Start(Keyboard("remote", 1, "20", "TC", "", "<TCPCommand:hello>", "21", "SM", "", "<SendTCPMessage:say>"));
-                TcpClient peer = listener.AcceptTcpClient();
-                Peers.Add(peer);
-                NetworkStream stream = peer.GetStream();
-
-                Send(stream, "play:missing.wav");
-                Send(stream, "title:Remote");
-                Assert.True(PumpUntil(() => form.Text == "remote"));
-                Send(stream, "getkeyboardname");
-                Assert.Equal("KEYBOARDNAME:Keyboards\\remote.xml", Read(stream));
-                Send(stream, "press:1,2");
-                Assert.Equal("COMMAND:2,1,s,", Read(stream));
-                Click(20);
-                Assert.Equal("COMMAND:1,0,,<TCPCommand:hello>hello", Read(stream));
-                Click(21);
-                Assert.EndsWith("say:s", Read(stream));
-
-                Label vep = Get<Label>(form, "VEP0");
-                Send(stream, "vepstart");
-                Assert.True(PumpUntil(() => vep.Visible));
-                Assert.True(PumpUntil(() => !vep.Visible));
-                Send(stream, "vepstop");
-                bool shown = vep.Visible;
-                Pump(300);
-                Assert.Equal(shown, vep.Visible);
-
-                Send(stream, "loadkeyboard:default.xml");
-                Assert.StartsWith("KEYBOARDLOADED:Keyboards\\default.xml,", Read(stream));
-                Assert.Equal("q", Key(20).Text);
+                Start(keyboard);
             }
             finally
             {
                 File.Delete(tcp);
-                listener.Stop();
             }
+            TcpClient peer = listener.AcceptTcpClient();
+            Peers.Add(peer);
+            return peer.GetStream();
+        }
+
+        [Fact]
+        public void ATcpClientOnThisMachineRunsCommandsAndGetsReplies()
+        {
+            NetworkStream stream = Connect(Keyboard("remote", 1, "20", "TC", "", "<TCPCommand:hello>", "21", "SM", "", "<SendTCPMessage:say>"));
+            Send(stream, "play:missing.wav");
+            Send(stream, "title:Remote");
+            Assert.True(PumpUntil(() => form.Text == "remote"));
+            Send(stream, "getkeyboardname");
+            Assert.Equal("KEYBOARDNAME:Keyboards\\remote.xml", Read(stream));
+            Send(stream, "press:1,2");
+            Assert.Equal("COMMAND:2,1,s,", Read(stream));
+            Click(20);
+            Assert.Equal("COMMAND:1,0,,<TCPCommand:hello>hello", Read(stream));
+            Click(21);
+            Assert.EndsWith("say:s", Read(stream));
+
+            string ran = Path.Combine(Path.GetTempPath(), "glass-run-" + Guid.NewGuid());
+            Send(stream, "runprogram:touch," + ran);
+            Assert.True(PumpUntil(() => File.Exists(ran)));
+            File.Delete(ran);
+            string script = ran + ".sh";
+            File.WriteAllText(script, "#!/bin/sh\ntouch " + ran + "\n");
+            System.Diagnostics.Process.Start("chmod", "+x " + script).WaitForExit();
+            Send(stream, "runprogram:" + script);
+            Assert.True(PumpUntil(() => File.Exists(ran)));
+            File.Delete(ran);
+            File.Delete(script);
+
+            Label vep = Get<Label>(form, "VEP0");
+            Send(stream, "vepstart");
+            Assert.True(PumpUntil(() => vep.Visible));
+            Assert.True(PumpUntil(() => !vep.Visible));
+            Send(stream, "vepstop");
+            bool shown = vep.Visible;
+            Pump(300);
+            Assert.Equal(shown, vep.Visible);
+
+            Send(stream, "loadkeyboard:default.xml");
+            Assert.StartsWith("KEYBOARDLOADED:Keyboards\\default.xml,", Read(stream));
+            Assert.Equal("q", Key(20).Text);
+        }
+
+        [Fact]
+        public void WithoutAJoystickTcpInputGoesOnAndAStickPluggedInLaterScans()
+        {
+            string file = Device("STUB_JOYSTICK");
+            File.Delete(file);
+            Settings.Default.InputMethod = 2;
+            Settings.Default.ScanningOption = 1;
+            Settings.Default.ScanningOptionSwitches = 1;
+            NetworkStream stream = Connect();
+            Send(stream, "title:alone");
+            Assert.True(PumpUntil(() => form.Text == "alone"));
+
+            for (int i = 0; i < 2; i++)
+            {
+                Joystick(file, 32767, 32767, -1, 0, 0);
+                Pump(200);
+                Joystick(file, 32767, 32767, -1, 0, 1);
+                Assert.True(PumpUntil(() => Key(20 * i).OuterBorderColor == Color.Red));
+                File.Delete(file);
+                Pump(200);
+            }
+            Send(stream, "title:again");
+            Assert.True(PumpUntil(() => form.Text == "again"));
         }
 
         [Fact]

@@ -1382,7 +1382,7 @@ namespace Glass
 						break;
 
 					case "runprogram":
-                 		if (Parameters.Length > 2)
+                 		if (Parameters.Length > 1)
                  		{
             				Process.Start(Parameters[0], Parameters[1]);
                  		}
@@ -1811,6 +1811,7 @@ namespace Glass
 						RowCount = 0;
                			ColumnCount = 0;
                			amScanning = false;
+               			ScanTimer.Enabled = false;
 						ScanRow = -1;
 						ScanColumn = -1;
 						FirstPress = -1;
@@ -5672,7 +5673,11 @@ namespace Glass
 						}
 					}
 
-					Switch1();
+					// A key that paused scanning leaves it paused until the next switch press.
+					if (amScanning)
+					{
+						Switch1();
+					}
                 }
             }
             
@@ -5766,6 +5771,7 @@ namespace Glass
             
             else
             {
+				amScanning = true;
 				NextScan(+1);
             }
         }

@@ -62,6 +62,12 @@ namespace OSKA
 
 		public int LastButton;
 
+		/// <summary>
+		/// Where the last touch ended: Mono follows each MouseUp with a move to the same point, which
+		/// starts no touch.
+		/// </summary>
+		private Point ReleasedAt = new Point(-1, -1);
+
 		private Label labelX;
 
 		private Label labelY;
@@ -125,6 +131,11 @@ namespace OSKA
 
 		private void Touchpad_MouseMove(object sender, MouseEventArgs e)
 		{
+			if (Released && e.Location == ReleasedAt)
+			{
+				ReleasedAt = new Point(-1, -1);
+				return;
+			}
 			CurrentX = e.X;
 			CurrentY = e.Y;
 			labelY.Text = "Current " + e.X + " " + e.Y;
@@ -297,6 +308,7 @@ namespace OSKA
 				}
 			}
 			Released = true;
+			ReleasedAt = e.Location;
 		}
 
 		private void Touchpad_MouseDown(object sender, MouseEventArgs e)
