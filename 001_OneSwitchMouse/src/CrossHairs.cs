@@ -1,9 +1,7 @@
 /*
  * Crosshairs through the pointer: a horizontal and a vertical red line, each a popup window two pixels
- * thick across the whole screen, which the window manager neither frames nor resizes, so the screen
- * between them stays visible and takes clicks. The lines follow the pointer when shown and on each
- * Invalidate. Like the status form it closes its first ShowDialog, which only hides it (hiding alone
- * leaves the main form disabled under Mono).
+ * thick across the whole screen, so the screen between them stays visible and takes clicks. The lines
+ * follow the pointer when shown and on each Invalidate.
  */
 using System;
 using System.Drawing;
@@ -11,55 +9,17 @@ using System.Windows.Forms;
 
 namespace OneSwitchMouse.CrossHairsFrm
 {
-    /// <summary>One line of the crosshairs.</summary>
-    public class CrossHairLine : Form
-    {
-        public CrossHairLine()
-        {
-            FormBorderStyle = FormBorderStyle.None;
-            StartPosition = FormStartPosition.Manual;
-            ShowInTaskbar = false;
-            TopMost = true;
-            BackColor = Color.Red;
-        }
-
-        protected override CreateParams CreateParams
-        {
-            get
-            {
-                CreateParams p = base.CreateParams;
-                p.Style |= unchecked((int)0x80000000); // WS_POPUP
-                return p;
-            }
-        }
-
-        protected override bool ShowWithoutActivation
-        {
-            get { return true; }
-        }
-    }
-
     /// <summary>The horizontal line, which shows and moves the vertical one with it.</summary>
-    public class CrossHairs : CrossHairLine
+    public class CrossHairs : PopupForm
     {
-        private bool shownOnce;
         private Point drawnAt = new Point(int.MinValue, int.MinValue);
-        private readonly CrossHairLine vertical = new CrossHairLine();
+        private readonly PopupForm vertical = new PopupForm { BackColor = Color.Red };
 
         public CrossHairs()
         {
+            BackColor = Color.Red;
             Text = "Crosshairs";
             FollowPointer();
-        }
-
-        protected override void OnShown(EventArgs e)
-        {
-            base.OnShown(e);
-            if (!shownOnce)
-            {
-                shownOnce = true;
-                Close();
-            }
         }
 
         protected override void OnVisibleChanged(EventArgs e)
