@@ -215,8 +215,10 @@ namespace Tests
             Click("BS");
             Assert.Equal(new[] { "h" }, MainForm.CommButtons.Select(b => b.Text).ToArray());
             Assert.False(MainForm.btnCommsDisplay[1].Visible);
+            Key(10).TextToInsert = "z"; // the key past the last column, left from a wider keyboard
             Click("CL");
             Assert.Empty(MainForm.CommButtons);
+            Assert.Equal("", MainForm.LastCharacter);
         }
 
         private class Voice : SpeechLib.SpVoice
@@ -512,7 +514,7 @@ namespace Tests
         public void ArrowKeysMoveTheHighlightAndTheKeypadPicksInThirds()
         {
             Settings.Default.InputMethod = 3;
-            Start();
+            Start(Keyboard("keys", 0, "29", "Scr", "", "<MapInputToScreen>"));
             MainForm.CurrentButton = 0;
             Press(0x28);
             Press(0x27);
@@ -531,6 +533,13 @@ namespace Tests
             Assert.Equal(Red(4), Borders(0, 2, 40, 42));
             Press(0x61);
             Assert.Equal("a", MainForm.LastCharacter);
+
+            // Mapped to the screen, keypad 0 clicks at the pointer.
+            Click(29);
+            var target = new Target(new Rectangle(800, 100, 200, 200));
+            Cursor.Position = new Point(900, 200);
+            Press(0x60);
+            Assert.True(PumpUntil(() => target.Presses == 1));
         }
 
         [Fact]
@@ -698,6 +707,9 @@ namespace Tests
             x.Stop();
         }
 
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern int GetWindowLong(IntPtr window, int index);
+
         private static readonly System.Collections.Generic.List<TcpClient> Peers = new System.Collections.Generic.List<TcpClient>();
 
         private static string Read(NetworkStream stream)
@@ -777,6 +789,10 @@ namespace Tests
             Send(stream, "loadkeyboard:default.xml");
             Assert.StartsWith("KEYBOARDLOADED:Keyboards\\default.xml,", Read(stream));
             Assert.Equal("q", Key(20).Text);
+
+            // The server closing the connection ends the reading.
+            stream.Close();
+            Assert.True(PumpUntil(() => !Get<System.ComponentModel.BackgroundWorker>(form, "backgroundWorker").IsBusy));
         }
 
         [Fact]
@@ -818,6 +834,8 @@ namespace Tests
             Assert.True(PumpUntil(() => down.Left == 348 && across.Top == 258));
             Assert.Equal(1, down.Width);
             Assert.Equal(1, across.Height);
+            foreach (Form line in new[] { across, down })
+                Assert.Equal(0x08000020, GetWindowLong(line.Handle, -20) & 0x08000020); // no-activate, transparent
 
             Cursor.Position = Centre(Key(25));
             Pump(200);

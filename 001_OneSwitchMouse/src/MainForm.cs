@@ -560,6 +560,9 @@ namespace OneSwitchMouse
 
         }
 
+        // Held for the life of the program, so that the collector does not close it.
+        private static Mutex mutex;
+
         /// <summary>
         /// Allows only one instance per session through a named mutex, and starts the form only
         /// when the first argument matches a fixed string.
@@ -575,7 +578,7 @@ namespace OneSwitchMouse
             try
             {
                 // create mutex
-                Mutex mutex = new Mutex(false, MutexName, out CreatedMutex);
+                mutex = new Mutex(false, MutexName, out CreatedMutex);
             }
             catch (Exception e)
             {
@@ -1021,17 +1024,17 @@ namespace OneSwitchMouse
                 Rectangle r;
                 r = Screen.GetBounds(p);
 
-                // Keeps the status form on screen. For example, with bounds 1920 wide and cursor X
-                // at 1890, only 30 px are left (under 45), so the form goes to X 1850, left of the
-                // cursor. Otherwise it sits 15 px to the right.
-                if ((r.Width - p.X) < 45)
+                // Keeps the status form on screen. For example, with the screen's right edge at 1920
+                // and cursor X at 1890, only 30 px are left (under 45), so the form goes to X 1850,
+                // left of the cursor. Otherwise it sits 15 px to the right.
+                if ((r.Right - p.X) < 45)
                     sf.Left = p.X - 40;
                 else
                     sf.Left = p.X + 15;
 
                 // The same rule applies vertically: within 50 px of the bottom the form goes 40 px
                 // above the cursor, otherwise 10 px above it.
-                if ((r.Height - p.Y) < 50)
+                if ((r.Bottom - p.Y) < 50)
                     sf.Top = p.Y - 40;
                 else
                     sf.Top = p.Y - 10;

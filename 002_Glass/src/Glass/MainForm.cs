@@ -765,8 +765,8 @@ namespace Glass
            	CrossV = new CrosshairsV();
 
         	style = GetWindowLong(CrossH.Handle, GWL_EXSTYLE);
-			SetWindowLong(CrossH.Handle, GWL_EXSTYLE, (int)(style & ~(WS_EX_NOACTIVATE | WS_EX_TRANSPARENT)));
-			SetWindowLong(CrossV.Handle, GWL_EXSTYLE, (int)(style & ~(WS_EX_NOACTIVATE | WS_EX_TRANSPARENT)));
+			SetWindowLong(CrossH.Handle, GWL_EXSTYLE, (int)(style | WS_EX_NOACTIVATE | WS_EX_TRANSPARENT));
+			SetWindowLong(CrossV.Handle, GWL_EXSTYLE, (int)(style | WS_EX_NOACTIVATE | WS_EX_TRANSPARENT));
 			
         	CrossH.Show();
           	CrossH.Top = 100;
@@ -1629,7 +1629,7 @@ namespace Glass
 				}
 			}
 
-			if (i > 20)
+			if (i >= 20)
 			{
 				if (btn[i - 20].DoubleHeight)
 				{
@@ -1970,7 +1970,7 @@ namespace Glass
 						AddToCommList = false;
 						MouseToScreen = true;
 						
-                        actHook.Stop();
+                        actHook.Start();
 					}
 			
 					if ((stringIndex = btn[i].Actions.IndexOf("<MapInputToKeyboard>")) >= 0)
@@ -2168,9 +2168,9 @@ namespace Glass
 							case 2:  // message panel
 								PredictUpTo = "";
 								PredictPrevious = "";
-								for (i = 0; i < Columns; i++)
+								for (j = 0; j < Columns; j++)
 								{
-									btnCommsDisplay[i].Visible = false;
+									btnCommsDisplay[j].Visible = false;
 								}
 								CommButtons.Clear();                        
 								
@@ -3604,7 +3604,7 @@ namespace Glass
 			
 			try
 			{
-        		int row = ((stateY * Rows) - 1) / MaxX;
+        		int row = ((stateY * Rows) - 1) / MaxY;
              	LastScanType = 3;
 
 				if (row >= Rows)
@@ -3612,7 +3612,7 @@ namespace Glass
 					row = Rows - 1;
 				}
 				
-         		int column = ((stateX * Columns) - 1) / MaxY;
+         		int column = ((stateX * Columns) - 1) / MaxX;
 
          		if (column >= Columns)
          		{
@@ -3898,6 +3898,7 @@ namespace Glass
 
                 if (gotTCPstream)
                 {
+                	lock (TCPlist)
                 	if (TCPlist.Count > 0)
                 	{
                 		for (int i = 0; i < 5; i++)
@@ -5261,7 +5262,7 @@ namespace Glass
                     	if (!(btn[j + (20 * i)].TextToInsert.StartsWith(@"{")))
                     	{
                         	btn[j + (20 * i)].TextToInsert = btn[j + (20 * i)].TextToInsert.ToLower();
-                        	btn[j + (20 * i)].Text = btn[j + (20 * i)].Text.ToUpper();
+                        	btn[j + (20 * i)].Text = btn[j + (20 * i)].Text.ToLower();
                     	}
                 	}
             	}
@@ -6769,21 +6770,36 @@ namespace Glass
                 	{
                         bytes = stream.Read(data, 0, data.Length);
 
+                        if (bytes == 0) // the server has closed the connection
+                        {
+                        	break;
+                        }
+
                         datastring = Encoding.ASCII.GetString(data, 0, bytes);
 
                         datastring = datastring.Substring(1, datastring.Length - 2);
 
                         if (datastring.Length > 0)
                         {
-                        	TCPlist.Add(datastring.ToLower());
+                        	lock (TCPlist)
+                        	{
+                        		TCPlist.Add(datastring.ToLower());
+                        	}
                         }
 	                }
 	                
+	                catch (IOException) // the connection has been reset
+	                {
+	                	break;
+	                }
+
 	                catch
 	                {
 	                }
                     
                 }                    
+
+                client.Close();
            }
 
 		  catch
