@@ -514,7 +514,7 @@ namespace Tests
         public void ArrowKeysMoveTheHighlightAndTheKeypadPicksInThirds()
         {
             Settings.Default.InputMethod = 3;
-            Start(Keyboard("keys", 0, "29", "Scr", "", "<MapInputToScreen>"));
+            Start(Keyboard("keys", 0, "28", "Tog", "", "<ToggleKeyboardandScreen>", "29", "Scr", "", "<MapInputToScreen>"));
             MainForm.CurrentButton = 0;
             Press(0x28);
             Press(0x27);
@@ -540,6 +540,10 @@ namespace Tests
             Cursor.Position = new Point(900, 200);
             Press(0x60);
             Assert.True(PumpUntil(() => target.Presses == 1));
+            // Toggled back to the keyboard, the keypad picks keys again.
+            Click(28);
+            Press(0x67);
+            Assert.Equal(0, MainForm.FirstPress);
         }
 
         [Fact]

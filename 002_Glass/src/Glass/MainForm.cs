@@ -1993,7 +1993,7 @@ namespace Glass
 						}
 						else
 						{
-							actHook.Stop();
+							actHook.Start();
 						}
 						
 						AddToCommList = false;
