@@ -3404,7 +3404,7 @@ namespace Glass
 		    		i--;
 		    	}
 			
-				while (i > 20)
+				while (i >= 20)
 				{
 		    		if (btn[i - 20].Height <= btn[i].Height)
 		    		{
