@@ -1987,14 +1987,7 @@ namespace Glass
 						AddToCommList = false;
 						ClearHighlight();
 						MouseToScreen = !MouseToScreen;
-						if (MouseToScreen)
-						{
-							actHook.Start();
-						}
-						else
-						{
-							actHook.Start();
-						}
+                        actHook.Start(); // both the keyboard and the screen read keys through the hook
 						
 						AddToCommList = false;
 					}
