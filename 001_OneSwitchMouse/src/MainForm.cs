@@ -158,12 +158,12 @@ namespace OneSwitchMouse
         /* CirqueDLL.dll imported functions here */
         [DllImport("CirqueDLL.dll")]
         public static extern int InitialiseCirque();
-        /// <summary>
-        /// GetData fills x, y and z by reference. The shown code only uses z, which indicates how
-        /// close a finger is to the pad.
-        /// </summary>
         [DllImport("CirqueDLL.dll")]
         public static extern int CloseCirque();
+        /// <summary>
+        /// GetData fills x, y and z by reference. Only z is used, which indicates how close a
+        /// finger is to the pad.
+        /// </summary>
         [DllImport("CirqueDLL.dll")]
         public static extern int GetData(ref long x, ref long y, ref long z);
 
@@ -700,8 +700,7 @@ namespace OneSwitchMouse
             // that pointer movement and switch timing stay responsive. A failure is ignored.
             try
             {
-                System.Threading.Thread CurrentThread = System.Threading.Thread.CurrentThread;
-                CurrentThread.Priority = System.Threading.ThreadPriority.AboveNormal;
+                Thread.CurrentThread.Priority = ThreadPriority.AboveNormal;
             }
             catch
             {
@@ -769,10 +768,9 @@ namespace OneSwitchMouse
 
             try
             {
-                Keys myKey = e.KeyData;
                 // Only keys whose checkbox is ticked count as the switch. Those keys are marked
                 // Handled, even when they are repeats, and every other key is left alone.
-                switch (myKey)
+                switch (e.KeyData)
                 {
                     /* for all the keys we check if the particular point is enabled then if so, if
                        the switch is not already down then setup the switchtimers for keydown */
@@ -1005,24 +1003,22 @@ namespace OneSwitchMouse
 
             try
             {
-               if (Moving)
-                    Moving = false;
+                Moving = false;
 
                 /* get mouse position */
                 Point p = System.Windows.Forms.Cursor.Position;
 
                 /* stop this mouse event */
                 actHook.Stop();
-                // The existing comment explains MyMouseEvent. It is set to true while the hook is
-                // stopped and cleared after the hook restarts.
+                // MyMouseEvent is set to true while the hook is stopped and cleared after the hook
+                // restarts.
                 MyMouseEvent = true;
 
                 /* show mouse cursor status form */
                 sf.Visible = true;
 
                 /* get window edge boundary */    
-                Rectangle r;
-                r = Screen.GetBounds(p);
+                Rectangle r = Screen.GetBounds(p);
 
                 // Keeps the status form on screen. For example, with the screen's right edge at 1920
                 // and cursor X at 1890, only 30 px are left (under 45), so the form goes to X 1850,
@@ -1045,7 +1041,7 @@ namespace OneSwitchMouse
                 // advances the state every 500 ms while the switch is held. Disabling the timer
                 // and enabling it again further down restarts the count, so each press gets a full
                 // interval.
-                MouseTimer.Interval = (int)this.trackAccept.Value * 100;
+                MouseTimer.Interval = this.trackAccept.Value * 100;
                 MouseTimer.Enabled = false;
 
                 // If the switch is pressed again while the state is still SettingMouseDirection,
@@ -1366,7 +1362,7 @@ namespace OneSwitchMouse
                     // speed 17 gives (21 - 17) * 5 = 20 ms. The count starts again at 0, so every
                     // movement begins at 1 px per tick.
                     Moving = true;
-                    AccellerationTimer.Interval = (int)((21 - this.trackBarSpeed.Value) * 5);
+                    AccellerationTimer.Interval = (21 - this.trackBarSpeed.Value) * 5;
                     AccellerationCount = 0;
                 }
             }
