@@ -26,17 +26,17 @@ namespace OSKA
 		private void InitializeComponent()
 		{
 			SuspendLayout();
-			base.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
-			base.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 			BackColor = System.Drawing.Color.Black;
-			base.ClientSize = new System.Drawing.Size(1000, 1);
+			this.ClientSize = new System.Drawing.Size(1000, 1);
 			ControlBox = false;
-			base.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
-			base.Name = "CrossHairsH";
-			base.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
+			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.None;
+			this.Name = "CrossHairsH";
+			this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
 			TopMost = true;
 			TransparencyKey = System.Drawing.Color.Black;
-			ResumeLayout(performLayout: false);
+			ResumeLayout(false);
 		}
 
 		public CrossHairsH()

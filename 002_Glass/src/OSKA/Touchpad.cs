@@ -107,21 +107,21 @@ namespace OSKA
 			labelB.Size = new System.Drawing.Size(189, 32);
 			labelB.TabIndex = 2;
 			labelB.Text = "z";
-			base.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
-			base.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-			base.ClientSize = new System.Drawing.Size(229, 218);
-			base.Controls.Add(labelB);
-			base.Controls.Add(labelY);
-			base.Controls.Add(labelX);
-			base.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
-			base.Location = new System.Drawing.Point(0, -10);
-			base.Name = "Touchpad";
-			base.Text = "Touchpadqz42";
-			base.Load += new System.EventHandler(Touchpad_Load);
-			base.MouseUp += new System.Windows.Forms.MouseEventHandler(Touchpad_MouseUp);
-			base.MouseDown += new System.Windows.Forms.MouseEventHandler(Touchpad_MouseDown);
-			base.MouseMove += new System.Windows.Forms.MouseEventHandler(Touchpad_MouseMove);
-			ResumeLayout(performLayout: false);
+			this.AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
+			this.ClientSize = new System.Drawing.Size(229, 218);
+			this.Controls.Add(labelB);
+			this.Controls.Add(labelY);
+			this.Controls.Add(labelX);
+			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedSingle;
+			this.Location = new System.Drawing.Point(0, -10);
+			this.Name = "Touchpad";
+			this.Text = "Touchpadqz42";
+			this.Load += new System.EventHandler(Touchpad_Load);
+			this.MouseUp += new System.Windows.Forms.MouseEventHandler(Touchpad_MouseUp);
+			this.MouseDown += new System.Windows.Forms.MouseEventHandler(Touchpad_MouseDown);
+			this.MouseMove += new System.Windows.Forms.MouseEventHandler(Touchpad_MouseMove);
+			ResumeLayout(false);
 		}
 
 		public Touchpad()
