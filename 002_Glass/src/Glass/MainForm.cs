@@ -665,11 +665,9 @@ namespace Glass
                     panelCommInput.Controls.Add(btnCommsDisplay[i]);
                 }
 
-                string ExeNmae = "";
- 
                 sFilename = Application.ExecutablePath;
-                ExeNmae = sFilename.Substring(sFilename.LastIndexOf(@"\") + 1);
-                this.Text = ExeNmae.Substring(0, ExeNmae.Length - 4);
+                string ExeFileName = sFilename.Substring(sFilename.LastIndexOf(@"\") + 1);
+                this.Text = ExeFileName.Substring(0, ExeFileName.Length - 4);
                 ExeName = this.Text;
 
                 sFilename = sFilename.Remove(sFilename.LastIndexOf(@"\") + 1);
@@ -703,12 +701,7 @@ namespace Glass
                
                 fileNameNoExtension = fileName.Substring(0, fileName.Length - 4);
 
-				Size MaxSize = new Size();
-				
-				MaxSize.Height = 2000;
-				MaxSize.Width = 2000;
-				
-				pnlKeyboard.MaximumSize = MaxSize;
+				pnlKeyboard.MaximumSize = new Size(2000, 2000);
 
                 MapFileName = fileNameNoExtension + ".map";      
 
@@ -759,12 +752,10 @@ namespace Glass
         
         void InitialiseCrosshairs()
         {	
-        	int style = 0;
- 
         	CrossH = new CrossHairsH();
            	CrossV = new CrosshairsV();
 
-        	style = GetWindowLong(CrossH.Handle, GWL_EXSTYLE);
+        	int style = GetWindowLong(CrossH.Handle, GWL_EXSTYLE);
 			SetWindowLong(CrossH.Handle, GWL_EXSTYLE, (int)(style | WS_EX_NOACTIVATE | WS_EX_TRANSPARENT));
 			SetWindowLong(CrossV.Handle, GWL_EXSTYLE, (int)(style | WS_EX_NOACTIVATE | WS_EX_TRANSPARENT));
 			
@@ -876,14 +867,8 @@ namespace Glass
             	doc.XmlResolver = null;
                 doc.Load(FileName);
 
-				XmlNode node;
-				node = doc.CreateNode(XmlNodeType.Element, "IP", "");
-            	Folder = doc.DocumentElement.SelectSingleNode("IP").InnerText;
-				clientHost = Folder;
-
-                node = doc.CreateNode(XmlNodeType.Element, "Port", "");
-            	Folder = doc.DocumentElement.SelectSingleNode("Port").InnerText;
-				clientPort = Int32.Parse(Folder);
+				clientHost = doc.DocumentElement.SelectSingleNode("IP").InnerText;
+				clientPort = Int32.Parse(doc.DocumentElement.SelectSingleNode("Port").InnerText);
 			}
 
             catch
@@ -2710,7 +2695,7 @@ namespace Glass
         {
 			try
 			{
-	            int i = System.Convert.ToInt32(((GlassButton)sender).Index);
+	            int i = ((GlassButton)sender).Index;
 
                 ClickButton(i);
             }
@@ -2722,7 +2707,7 @@ namespace Glass
         
         public void btn_MouseHover(System.Object sender, System.EventArgs eArgs)
         {
-            int i = System.Convert.ToInt32(((GlassButton)sender).Index);
+            int i = ((GlassButton)sender).Index;
             
             HoverMouse = i;
 			try
@@ -2739,7 +2724,7 @@ namespace Glass
         {
 			try
 			{
-            	int buttonIndex = System.Convert.ToInt32(((GlassButton)sender).Index);
+            	int buttonIndex = ((GlassButton)sender).Index;
 
             	CurrentButton = buttonIndex;
             	tmrHover.Enabled = true;
@@ -3845,11 +3830,9 @@ namespace Glass
 		        return;
 		    }
 
-            Byte[] data = new Byte[1024];
-
             try
             {                
-                data = StrToByteArray(s);
+                Byte[] data = StrToByteArray(s);
                 stream.Write(data, 0, data.Length);
             }
             
@@ -4463,26 +4446,21 @@ namespace Glass
 
                 XmlNode node;
 
-                node = doc.CreateNode(XmlNodeType.Element, "Rows", "");
                 sValue = doc.DocumentElement.SelectSingleNode("Rows").InnerText;
                 Rows = Int32.Parse(sValue);
 
-                node = doc.CreateNode(XmlNodeType.Element, "Columns", "");
                 sValue = doc.DocumentElement.SelectSingleNode("Columns").InnerText;
                 Columns = Int32.Parse(sValue);
 
-                node = doc.CreateNode(XmlNodeType.Element, "SquareButtons", "");
                 sValue = doc.DocumentElement.SelectSingleNode("SquareButtons").InnerText;
                 SquareButtons = Boolean.Parse(sValue);
 
-                node = doc.CreateNode(XmlNodeType.Element, "SmallButtons", "");
                 sValue = doc.DocumentElement.SelectSingleNode("SmallButtons").InnerText;
                 SmallButtons = Boolean.Parse(sValue);
 
                 try
                 {
 	                WideButtons = false;
-                    node = doc.CreateNode(XmlNodeType.Element, "WideButtons", "");
                     sValue = doc.DocumentElement.SelectSingleNode("WideButtons").InnerText;
                     WideButtons = Boolean.Parse(sValue);
                 }
@@ -4493,15 +4471,12 @@ namespace Glass
 
                 try
                 {
-                    node = doc.CreateNode(XmlNodeType.Element, "UserDefinedKeys", "");
                     sValue = doc.DocumentElement.SelectSingleNode("UserDefinedKeys").InnerText;
                     UserDefinedKeys = Boolean.Parse(sValue);
 
-                    node = doc.CreateNode(XmlNodeType.Element, "ButtonWidth", "");
                     sValue = doc.DocumentElement.SelectSingleNode("ButtonWidth").InnerText;
                     ButtonWidth = Int32.Parse(sValue);
 
-                    node = doc.CreateNode(XmlNodeType.Element, "ButtonHeight", "");
                     sValue = doc.DocumentElement.SelectSingleNode("ButtonHeight").InnerText;
                     ButtonHeight = Int32.Parse(sValue);
                 }
@@ -4512,17 +4487,14 @@ namespace Glass
                 	ButtonWidth = ButtonHeight = 40;
                 }
                 
-                node = doc.CreateNode(XmlNodeType.Element, "RowGapPosition", "");
                 sValue = doc.DocumentElement.SelectSingleNode("RowGapPosition").InnerText;
                 RowGapPosition = Int32.Parse(sValue);
 
-                node = doc.CreateNode(XmlNodeType.Element, "ColumnGapPosition", "");
                 sValue = doc.DocumentElement.SelectSingleNode("ColumnGapPosition").InnerText;
                 ColumnGapPosition = Int32.Parse(sValue);
 
                 try
                 {
-                    node = doc.CreateNode(XmlNodeType.Element, "KeySpacing", "");
                     sValue = doc.DocumentElement.SelectSingleNode("KeySpacing").InnerText;
                     GapSize = Int32.Parse(sValue);
                 }
@@ -4534,7 +4506,6 @@ namespace Glass
 
                 try
                 {
-                    node = doc.CreateNode(XmlNodeType.Element, "BackGroundColour", "");
                     sValue = doc.DocumentElement.SelectSingleNode("BackGroundColour").InnerText;
             		this.BackColor = pnlKeyboard.BackColor = (Color)(converter.ConvertFromString(sValue));
 
@@ -4930,7 +4901,6 @@ namespace Glass
 
 				try
 				{
-                    node = doc.CreateNode(XmlNodeType.Element, "Opaque", "");
                     sValue = doc.DocumentElement.SelectSingleNode("Opaque").InnerText;
                     Opaque = Boolean.Parse(sValue);
 				}
@@ -4943,7 +4913,6 @@ namespace Glass
 
 				try
 				{
-                    node = doc.CreateNode(XmlNodeType.Element, "KeyboardStyle", "");
 					sValue = doc.DocumentElement.SelectSingleNode("KeyboardStyle").InnerText;
 					KeyboardStyle = Int32.Parse(sValue);
 				}
@@ -5025,38 +4994,26 @@ namespace Glass
                 doc2.XmlResolver = null;
                 doc2.Load(MapFileName);
 
-                XmlNode node;
-                
                 try
                 {
-                	node = doc2.CreateNode(XmlNodeType.Element, "Map1", "");
                 	Map1 = doc2.DocumentElement.SelectSingleNode("Map1").InnerText;
 
-                	node = doc2.CreateNode(XmlNodeType.Element, "Map1D", "");
                 	Map1D = doc2.DocumentElement.SelectSingleNode("Map1D").InnerText;
 
-                	node = doc2.CreateNode(XmlNodeType.Element, "Map2", "");
                 	Map2 = doc2.DocumentElement.SelectSingleNode("Map2").InnerText;
 
-                	node = doc2.CreateNode(XmlNodeType.Element, "Map2D", "");
                 	Map2D = doc2.DocumentElement.SelectSingleNode("Map2D").InnerText;
 
-                	node = doc2.CreateNode(XmlNodeType.Element, "Map3", "");
                 	Map3 = doc2.DocumentElement.SelectSingleNode("Map3").InnerText;
 
-                	node = doc2.CreateNode(XmlNodeType.Element, "Map3D", "");
                 	Map3D = doc2.DocumentElement.SelectSingleNode("Map3D").InnerText;
 
-                	node = doc2.CreateNode(XmlNodeType.Element, "Map4", "");
                 	Map4 = doc2.DocumentElement.SelectSingleNode("Map4").InnerText;
 
-                	node = doc2.CreateNode(XmlNodeType.Element, "Map4D", "");
                 	Map4D = doc2.DocumentElement.SelectSingleNode("Map4D").InnerText;
 
-                	node = doc2.CreateNode(XmlNodeType.Element, "Map5", "");
                 	Map5 = doc2.DocumentElement.SelectSingleNode("Map5").InnerText;
 
-                	node = doc2.CreateNode(XmlNodeType.Element, "Map5D", "");
                 	Map5D = doc2.DocumentElement.SelectSingleNode("Map5D").InnerText;
                 }
                 
@@ -5068,10 +5025,8 @@ namespace Glass
                 
                 try
                 {
-					node = doc2.CreateNode(XmlNodeType.Element, "Shift", "");
                 	Shift = doc2.DocumentElement.SelectSingleNode("Shift").InnerText;
 
-					node = doc2.CreateNode(XmlNodeType.Element, "ShiftD", "");
                 	ShiftD = doc2.DocumentElement.SelectSingleNode("ShiftD").InnerText;
                 }
                 
@@ -5090,25 +5045,20 @@ namespace Glass
             
 			if (textBoxCommInput.Visible)
 			{
-                int style = 0;
-
-                style = GetWindowLong(Handle, GWL_EXSTYLE);
-                SetWindowLong(Handle, GWL_EXSTYLE, style & ~0x08000000);
+                int style = GetWindowLong(Handle, GWL_EXSTYLE);
+                SetWindowLong(Handle, GWL_EXSTYLE, (int)(style & ~WS_EX_NOACTIVATE));
             }
             
             else if (SettingsClass.CanTakeFocus == 0)
             {
-                int style = 0;
-
-                style = GetWindowLong(Handle, GWL_EXSTYLE);
-                SetWindowLong(Handle, GWL_EXSTYLE, style | 0x8000000);
+                int style = GetWindowLong(Handle, GWL_EXSTYLE);
+                SetWindowLong(Handle, GWL_EXSTYLE, (int)(style | WS_EX_NOACTIVATE));
             }
             
             else
             {
-                int style = 0;
-                style = GetWindowLong(Handle, GWL_EXSTYLE);
-                SetWindowLong(Handle, GWL_EXSTYLE, style & ~0x08000000);
+                int style = GetWindowLong(Handle, GWL_EXSTYLE);
+                SetWindowLong(Handle, GWL_EXSTYLE, (int)(style & ~WS_EX_NOACTIVATE));
             }
         }
 
@@ -5191,9 +5141,6 @@ namespace Glass
 
         private void InsertText_KeyPress(object sender, KeyPressEventArgs e)
         {
-            char c;
-
-            c = e.KeyChar;
         }
 
 		#region initialise jostick
@@ -6359,9 +6306,6 @@ namespace Glass
 
         private void txtActions_KeyPress(object sender, KeyPressEventArgs e)
         {
-            char c;
-
-            c = e.KeyChar;
         }
 
         private void pnlKeyboard_MouseEnter(object sender, EventArgs e)
@@ -6385,8 +6329,8 @@ namespace Glass
         	{
 	        	if ((XSize > 0) && (YSize > 0))
 	        	{
-            		global::OSKA.Properties.Settings.Default.XScaling = (double)(this.Width)/ (double)(XSize);
-					global::OSKA.Properties.Settings.Default.YScaling = (double)(this.Height)/ (double)(YSize);
+            		global::OSKA.Properties.Settings.Default.XScaling = (double)this.Width / XSize;
+					global::OSKA.Properties.Settings.Default.YScaling = (double)this.Height / YSize;
 				}
 			}
 			
@@ -6409,9 +6353,8 @@ namespace Glass
 			
 			if (SettingsClass.CanTakeFocus == 0)
 			{
-                style = 0;
                 style = GetWindowLong(Handle, GWL_EXSTYLE);
-                SetWindowLong(Handle, GWL_EXSTYLE, style | 0x8000000);
+                SetWindowLong(Handle, GWL_EXSTYLE, (int)(style | WS_EX_NOACTIVATE));
             }
 
 			if (SettingsClass.ShowRightClick == 0)
@@ -6543,7 +6486,7 @@ namespace Glass
     {
     }
 
-    if ( ( !TouchClass.Touching ) && ( zPosition > 15 ) ) // pen down
+    if ( ( !TouchClass.Touching ) && ( zPosition > Threshold ) ) // pen down
     {
 		try
 		{
@@ -6559,7 +6502,7 @@ namespace Glass
 	
 					if (SettingsClass.ScanningOptionSwitches == 1) // 1 switch
 					{
-						if (xPosition > 950) // right
+						if (xPosition > xMid) // right
 						{
 	                        Switch1();
 	                    }
@@ -6601,7 +6544,7 @@ namespace Glass
 			}
         }
 
-        else if ((TouchClass.Touching ) && ( zPosition <= 15 )) // pen lifted
+        else if ((TouchClass.Touching ) && ( zPosition <= Threshold )) // pen lifted
         {
          	TouchClass.KillMouseInput = true;
 
@@ -6672,14 +6615,14 @@ namespace Glass
 
 		try
 		{
-		        if (zPosition < 15)
+		        if (zPosition < Threshold)
 		        {
 		        	TouchCount = 0;
 		        }
 
 				if (SettingsClass.InputMethod == 1)
 				{
-					if (zPosition > 15)
+					if (zPosition > Threshold)
 					{
 						TouchCount++;
 						
@@ -6738,7 +6681,7 @@ namespace Glass
          {
          }
          
-         TouchClass.Touching = ( zPosition > 15 );
+         TouchClass.Touching = ( zPosition > Threshold );
     }
 
         private void backgroundWorker_DoWork(object sender, DoWorkEventArgs e)
@@ -6749,7 +6692,6 @@ namespace Glass
 
 			try
 			{
-            	TcpClient client = null;
              	client = new TcpClient(clientHost, clientPort);
                 stream = client.GetStream();
                 
