@@ -577,7 +577,8 @@ namespace Tests
         public void TheMouseWheelScansAndTheMiddleButtonPicks()
         {
             Settings.Default.InputMethod = 5;
-            Start();
+            Start(Keyboard("wheel", 0, "0", "Scr", "", "<MapInputToScreen>", "1", "Kbd", "", "<MapInputToKeyboard>"));
+            new Target(new Rectangle(0, 0, 100, 100)); // openbox takes the wheel and middle button on its root window
             Cursor.Position = new Point(5, 5);
             System.Diagnostics.Process.Start("xdotool", "click 5").WaitForExit();
             Assert.True(PumpUntil(() => Key(0).OuterBorderColor == Color.Red));
@@ -587,6 +588,19 @@ namespace Tests
             Assert.True(PumpUntil(() => Key(0).OuterBorderColor == Color.Red));
             System.Diagnostics.Process.Start("xdotool", "click 2").WaitForExit();
             Assert.True(PumpUntil(() => MainForm.FirstPress == 1));
+
+            // Picked, <MapInputToScreen> leaves the wheel to the screen until <MapInputToKeyboard> is clicked.
+            System.Diagnostics.Process.Start("xdotool", "click 2").WaitForExit();
+            Assert.True(PumpUntil(() => MainForm.MouseToScreen));
+            System.Diagnostics.Process.Start("xdotool", "click 5").WaitForExit();
+            Pump(400);
+            Assert.Equal(Color.Transparent, Key(20).OuterBorderColor);
+            Cursor.Position = Centre(Key(1));
+            mouse_event(2, 0, 0, 0, 0);
+            mouse_event(4, 0, 0, 0, 0);
+            Assert.True(PumpUntil(() => !MainForm.MouseToScreen));
+            System.Diagnostics.Process.Start("xdotool", "click 5").WaitForExit();
+            Assert.True(PumpUntil(() => Key(20).OuterBorderColor == Color.Red));
         }
 
         /// <summary>Drives the Touchpad window through the stand-in for the touchpad's driver program.</summary>

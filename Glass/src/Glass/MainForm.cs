@@ -1955,7 +1955,14 @@ namespace Glass
 						AddToCommList = false;
 						MouseToScreen = true;
 						
-                        actHook.Start();
+						if ((SettingsClass.InputMethod == 3) && (SettingsClass.KeyboardOption == 2))
+						{
+							actHook.Start(); // the keypad clicks and moves the pointer through the hook
+						}
+						else
+						{
+							actHook.Stop();
+						}
 					}
 			
 					if ((stringIndex = btn[i].Actions.IndexOf("<MapInputToKeyboard>")) >= 0)
